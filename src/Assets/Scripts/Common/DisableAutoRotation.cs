@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DisableAutoRotation : MonoBehaviour {
+
+	// Use this for initialization
+	void Awake () {
+	
+	}
+	
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PancarteStatus : MonoBehaviour {
+
+    public int ID;
+}

@@ -1,0 +1,158 @@
+using UnityEngine;
+
+public class PathFollower : MonoBehaviour {
+
+    public GameObject[] balizePath;
+    public float speedPerSeconde;
+    public float timeToStart;
+    public bool isLooping = true;
+    public bool playOnce = false;
+    public bool startOnContact = false;
+
+    private int nbBalize;
+    private int currentBalizeID;
+    private Vector3 movement = Vector3.zero;
+    private Vector3 targetBalizePosition;
+    private float currentTime;
+    private bool isMoving;
+    private bool isStoped;
+    private bool isWaiting;
+    private int direction = 1;
+
+    public bool IsWaiting
+    {
+        get { return isWaiting; }
+        set { if (!value) isWaiting = false; }
+    }
+
+    void Awake()
+    {
+        isMoving = false;
+        isStoped = false;
+        isWaiting = true;
+        currentBalizeID = 0;
+    }
+
+    // Use this for initialization
+    void Start()
+    {
+        nbBalize = balizePath.Length;
+        if (nbBalize != 0)
+        {
+            transform.position = balizePath[0].transform.position;
+            if (nbBalize > 1)
+            {
+                movement = balizePath[1].transform.position - transform.position;
+                movement.Normalize();
+                targetBalizePosition = balizePath[1].transform.position;
+            }
+        }
+    }
+
+    void OnDestroy()
+    {
+        foreach (GameObject balize in balizePath) Destroy(balize);
+    }
+
+    public void Reset()
+    {
+        if (nbBalize != 0)
+        {
+            transform.position = balizePath[0].transform.position;
+            if (nbBalize > 1)
+            {
+                movement = balizePath[1].transform.position - transform.position;
+                movement.Normalize();
+                targetBalizePosition = balizePath[1].transform.position;
+            }
+        }
+
+        isMoving = false;
+        isStoped = false;
+        isWaiting = true;
+        currentBalizeID = 0;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (isStoped || startOnContact && isWaiting || LevelStatus.Instance.IsWaiting)
+            return;
+
+        if (!isMoving)
+        {
+            //on ajoute le temps passé pour faire bouger la plateforme
+            currentTime += Time.deltaTime;
+
+            //on attend le temps d'attente entre chaque plateforme et on verifie qu'on doit pas s'arreter la plateforme
+            if ((currentTime < timeToStart) || (playOnce && currentBalizeID == nbBalize - 1))
+            {
+                return;
+            }
+
+            //la plateforme commence à bouger
+            isMoving = true;
+        }
+
+        //on vérifie que la plateforme n'est pas arrivée au but
+        if ((movement * speedPerSeconde * Time.deltaTime).magnitude < (targetBalizePosition - transform.position).magnitude)
+        {
+            transform.position += movement * speedPerSeconde * Time.deltaTime;
+        }
+        else
+        {
+            transform.position = targetBalizePosition;
+
+            if (isLooping)
+            {
+                if (currentBalizeID == nbBalize - 1)
+                    currentBalizeID = 0;
+                else
+                    currentBalizeID++;
+
+                if (currentBalizeID == nbBalize - 1)
+                {
+                    if (playOnce)
+                    {
+                        isStoped = true;
+                        return;
+                    }
+                    else
+                    {
+                        targetBalizePosition = balizePath[0].transform.position;
+                    }
+                }
+                else
+                {
+                    targetBalizePosition = balizePath[currentBalizeID + 1].transform.position;
+                }
+            }
+            else
+            {
+                if (currentBalizeID == nbBalize - 1 || currentBalizeID == 0)
+                    direction *= -1;
+
+                currentBalizeID += direction;
+                if (currentBalizeID == nbBalize - 1 || currentBalizeID == 0)
+                {
+                    if (playOnce)
+                    {
+                        isStoped = true;
+                        return;
+                    }
+                    else
+                    {
+                        targetBalizePosition = balizePath[currentBalizeID - direction].transform.position;
+                    }
+                }
+                else
+                {
+                    targetBalizePosition = balizePath[currentBalizeID + direction].transform.position;
+                }
+            }
+
+            movement = targetBalizePosition - transform.position;
+            movement.Normalize();
+        }
+    }
+}
