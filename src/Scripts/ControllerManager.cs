@@ -433,9 +433,9 @@ public class ControllerManager : MonoBehaviour {
         mAnimation.Play(mJumpAnimationList[6].name);
         break;
       case PlayerState.BIG_JUMP:
-        Speed.Instance.startingTime = 0.2f;
-        Speed.Instance.changeWay = true;
-        Speed.Instance.Play();
+        TimeFading.Instance.startingTime = 0.2f;
+        TimeFading.Instance.changeWay = true;
+        TimeFading.Instance.Play();
         break;
       default:
         mAnimation.Play(mJumpAnimationList[2].name);
@@ -760,9 +760,9 @@ public class ControllerManager : MonoBehaviour {
         if (hit.normal.y > 0.3 && mGravitySpeed.y < 0 ) {
           mJumpFactor = hit.gameObject.GetComponent<BigJumper>().Play();
           PlayerStatus.Instance.BigJump();
-          Speed.Instance.startingTime = 0;
-          Speed.Instance.Play();
-          Speed.Instance.changeWay = false;
+          TimeFading.Instance.startingTime = 0;
+          TimeFading.Instance.Play();
+          TimeFading.Instance.changeWay = false;
           BlueFilter.Instance.Play();
         }
       }

@@ -645,13 +645,13 @@ public class GameHUD : MonoBehaviour {
 			bestScore.GetComponent<TextMesh>().text = bestString + lowerScore;
 		}
 
+		bool isFirstPartUnlocked = SaveManager.Instance.IsFirstPartUnlocked;
+		bool isLastLevelUnlocked = SaveManager.Instance.IsLastLevelUnlocked;
 		PlayerPrefs.SetInt("Level"+(Application.loadedLevel - 2)+"Done",
 			SaveManager.Instance.GetStar(Application.loadedLevel - 2, lowerScore));
 
         FlurryAndroid.logEvent("FinishLevel" + (Application.loadedLevel - 1));
 
-		bool isFirstPartUnlocked = SaveManager.Instance.IsFirstPartUnlocked;
-		bool isLastLevelUnlocked = SaveManager.Instance.IsLastLevelUnlocked;
 		if(!isFirstPartUnlocked && SaveManager.Instance.IsFirstPartUnlocked)
 		{
 			PlayerPrefs.SetInt("animatePontlevis", 1);

@@ -1,0 +1,95 @@
+using UnityEngine;
+
+// Second water splash, played with FallInWaterManager when Bulba falls in the water
+public class Ploufplus : MonoBehaviour
+{
+	public string animationName;
+	public float objectScaleFactor = 1.0f;
+	
+	Renderer mRenderer;
+	Animation mAnimation;
+	
+	static Ploufplus mInstance;
+	
+	public static Ploufplus Instance
+	{
+		get
+		{
+			return mInstance;
+		}
+	}
+	
+	void Awake () 
+	{
+		if(renderer != null)
+		{
+			mRenderer = renderer;
+		}
+		else
+		{
+			mRenderer = GetComponentInChildren<Renderer>();
+		}
+		
+		if(mRenderer == null)
+		{
+			Debug.Log("Ploufplus : Renderer missing");
+		}
+		
+		if(animation != null)
+		{
+			mAnimation = animation;
+		}
+		else
+		{
+			mAnimation = GetComponentInChildren<Animation>();
+		}
+		
+		if(mAnimation == null)
+		{
+			Debug.Log("Ploufplus : Animation missing");
+		}
+		
+		if(mAnimation[animationName] == null)
+		{
+			Debug.Log("Ploufplus : Animation named \"" + animationName + "\" missing");
+		}
+		
+		mInstance = this;
+		
+		mRenderer.enabled = false;
+	}
+	
+	public void Play(Vector3 objectPosition, float speed, float height)
+	{
+		Vector3 playerPosition = objectPosition;
+		
+		playerPosition.y = height;
+		
+		transform.position = playerPosition;
+		
+		Vector3 scale = Vector3.one;
+		
+		scale = scale * Mathf.Lerp(1.0f, 2.0f * objectScaleFactor, (speed-15.0f)/70.0f);
+		
+		transform.localScale = scale;
+		
+		mRenderer.enabled = true;
+		mAnimation.Play(animationName);
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		if(LevelStatus.Instance.IsWaiting)
+		{
+			return;
+		}
+		
+		if(mRenderer.enabled && !mAnimation.IsPlaying(animationName))
+		{
+			mRenderer.enabled = false;
+			
+			gameObject.SampleAnimation(mAnimation.clip, 0);
+		}
+	}
+}
