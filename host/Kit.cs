@@ -96,6 +96,7 @@ public static class Kit
 	public static ParticleEmitter Particles(GameObject go, string texture)
 	{
 		ParticleEmitter emitter = go.AddComponent<ParticleEmitter>();
+		emitter.emit = false;
 		ParticleRenderer renderer = go.AddComponent<ParticleRenderer>();
 		renderer.sharedMaterial = new Material();
 		renderer.sharedMaterial.name = texture;

@@ -28,7 +28,7 @@ public static class Program
 			}
 		}
 		TextReader input = file == null ? Console.In : new StreamReader(file);
-		Session session = new Session(prefs, width, height);
+		Session session = new Session(prefs, width, height, 0);
 		session.Echo = Console.WriteLine;
 		foreach (string line in session.Output)
 			Console.WriteLine(line);

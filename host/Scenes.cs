@@ -179,7 +179,7 @@ public static class Scenes
 
 		GameObject enemy = Kit.Make("Enemy", null, new Vector3(6, 0.5f, 0));
 		enemy.tag = "Ennemi";
-		Kit.Box(enemy, Vector3.zero, Vector3.one, false);
+		Kit.Box(enemy, new Vector3(0, 1.5f, 0), new Vector3(1, 4, 1), false);
 		Kit.Sprite(enemy, "enemy");
 
 		GameObject jumpZone = Kit.Make("JumpZone", null, new Vector3(0, 0.5f, 4));
@@ -246,7 +246,7 @@ public static class Scenes
 	{
 		GameObject sushi = Kit.Make("Sushi", null, position);
 		sushi.tag = "Item";
-		Kit.Box(sushi, Vector3.zero, Vector3.one, true);
+		Kit.Box(sushi, new Vector3(0, 1, 0), new Vector3(1, 3, 1), true);
 		Kit.Sprite(sushi, "sushi");
 		Kit.Audio(sushi, "sushi", false);
 		sushi.AddComponent<ItemCapture>();

@@ -11,16 +11,18 @@ public class Session
 	public readonly List<string> Output = new List<string>();
 	public Action<string> Echo;
 
-	public Session(string prefsFile, int width, int height)
+	// Starts the game at `scene` (the player's start is scene 0); with no prefs file the prefs set before are kept.
+	public Session(string prefsFile, int width, int height, int scene)
 	{
-		PlayerPrefs.UseFile(prefsFile);
+		if (prefsFile != null)
+			PlayerPrefs.UseFile(prefsFile);
 		Screen.width = width;
 		Screen.height = height;
 		Time.deltaTime = 1f / FramesPerSecond;
 		UnityEngine.Random.InitState(1);
 		Engine.BuildScene = Scenes.Build;
 		Engine.Report = Print;
-		Engine.Boot(0);
+		Engine.Boot(scene);
 	}
 
 	public bool HasQuit
