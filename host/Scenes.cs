@@ -46,7 +46,7 @@ public static class Scenes
 		musicSource.loop = true;
 		GameObject loading = Kit.Make("LoadingPage", null, new Vector3(0, 0, 5));
 		loading.AddComponent<LoadingPage>();
-		Kit.Sprite(Kit.Make("LoadingRenderer", loading.transform, Vector3.zero), "loading");
+		Kit.Sprite(Kit.Make("LoadingRenderer", loading.transform, Vector3.zero), "Menu/LD/loading");
 		Kit.Make("GameInitialization").AddComponent<GameInitialization>();
 		MenuManager menu = camera.AddComponent<MenuManager>();
 		menu.musicPlayer = musicSource;
@@ -64,9 +64,17 @@ public static class Scenes
 		menu.MenuBulbaPrebaf = Kit.Prefab(Kit.SpriteInOut("bulba", true)).transform;
 		menu.MenuTitlePrefab = Kit.Prefab(Kit.SpriteInOut("title", true)).transform;
 		menu.MenuTouchScreenPrefab = Kit.Prefab(Kit.Fading("touchscreen")).transform;
-		menu.MenuWhiteScreenPrefab = Kit.Prefab(Kit.Fading("whitescreen")).transform;
-		menu.MenuSelectLanguagePrefab = Kit.Prefab(Kit.Fading("selectlanguage")).transform;
-		menu.MenuHelpMessagePrefab = Kit.Prefab(Kit.Fading("helpmessage")).transform;
+		// The help and credits pictures and the help texts hold still; the language message fades in before the
+		// flags answer, so that a flag tapped at once still finds it shown and takes it away.
+		FadingSpriteInAndOut whiteScreen = Kit.Fading("whitescreen");
+		whiteScreen.clipping = false;
+		menu.MenuWhiteScreenPrefab = Kit.Prefab(whiteScreen).transform;
+		FadingSpriteInAndOut selectLanguage = Kit.Fading("selectlanguage");
+		selectLanguage.fadeInDuration = 0.2f;
+		menu.MenuSelectLanguagePrefab = Kit.Prefab(selectLanguage).transform;
+		FadingSpriteInAndOut helpMessage = Kit.Fading("helpmessage");
+		helpMessage.clipping = false;
+		menu.MenuHelpMessagePrefab = Kit.Prefab(helpMessage).transform;
 	}
 
 	// Scene 1: the level selector, a row of 60 signs along x.
