@@ -17,6 +17,7 @@ public class EndingTests
 		return float.Parse(line.Substring(line.LastIndexOf("alpha ") + 6), CultureInfo.InvariantCulture);
 	}
 
+	// The texture offset `show` gives an object by its name, null when it is not shown.
 	static string Offset(Session session, string name)
 	{
 		string line = session.Shown().Split('\n').FirstOrDefault(l => l.Contains("  " + name + " at "));
