@@ -21,37 +21,16 @@ public class Ploufplus : MonoBehaviour
 	
 	void Awake () 
 	{
-		if(renderer != null)
-		{
-			mRenderer = renderer;
-		}
-		else
+		mRenderer = renderer;
+		if(mRenderer == null)
 		{
 			mRenderer = GetComponentInChildren<Renderer>();
 		}
 		
-		if(mRenderer == null)
-		{
-			Debug.Log("Ploufplus : Renderer missing");
-		}
-		
-		if(animation != null)
-		{
-			mAnimation = animation;
-		}
-		else
-		{
-			mAnimation = GetComponentInChildren<Animation>();
-		}
-		
+		mAnimation = animation;
 		if(mAnimation == null)
 		{
-			Debug.Log("Ploufplus : Animation missing");
-		}
-		
-		if(mAnimation[animationName] == null)
-		{
-			Debug.Log("Ploufplus : Animation named \"" + animationName + "\" missing");
+			mAnimation = GetComponentInChildren<Animation>();
 		}
 		
 		mInstance = this;

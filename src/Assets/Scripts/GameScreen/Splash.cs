@@ -20,37 +20,16 @@ public class Splash : MonoBehaviour
 	
 	void Awake () 
 	{
-		if(renderer != null)
-		{
-			mRenderer = renderer;
-		}
-		else
+		mRenderer = renderer;
+		if(mRenderer == null)
 		{
 			mRenderer = GetComponentInChildren<Renderer>();
 		}
 		
-		if(mRenderer == null)
-		{
-			Debug.Log("Splash : Renderer missing");
-		}
-		
-		if(animation != null)
-		{
-			mAnimation = animation;
-		}
-		else
-		{
-			mAnimation = GetComponentInChildren<Animation>();
-		}
-		
+		mAnimation = animation;
 		if(mAnimation == null)
 		{
-			Debug.Log("Splash : Animation missing");
-		}
-		
-		if(mAnimation[animationName] == null)
-		{
-			Debug.Log("Splash : Animation named \"" + animationName + "\" missing");
+			mAnimation = GetComponentInChildren<Animation>();
 		}
 		
 		mInstance = this;
