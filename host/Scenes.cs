@@ -339,8 +339,12 @@ public static class Scenes
 		hud.endMessage04Prefab = HudSprite("endmessage04");
 		hud.endMessage05Prefab = HudSprite("endmessage05");
 		SpriteInAndOut tab = Kit.SpriteInOut("resultbox", true);
-		Kit.Make("Score", tab.transform, new Vector3(0, 0.2f, 0)).AddComponent<TextMesh>();
-		Kit.Make("BestScore", tab.transform, new Vector3(0, -0.2f, 0)).AddComponent<TextMesh>();
+		GameObject score = Kit.Make("Score", tab.transform, new Vector3(0, 0.2f, 0));
+		score.AddComponent<TextMesh>();
+		Kit.Sprite(score, null);
+		GameObject bestScore = Kit.Make("BestScore", tab.transform, new Vector3(0, -0.2f, 0));
+		bestScore.AddComponent<TextMesh>();
+		Kit.Sprite(bestScore, null);
 		hud.resultTabPrefab = Kit.Prefab(tab).transform;
 		hud.resultStartPrefab = HudSprite("resultstar");
 		hud.readyMessagePrefab = Kit.Prefab(Kit.Fading("ready")).transform;
@@ -393,6 +397,9 @@ public static class Scenes
 		hud.superJumpParticlesPrefab = Kit.Prefab(superJump);
 		GameObject speed = Kit.Make("speedlines");
 		Kit.Sprite(speed, "speedlines");
+		// The speed lines face the camera, their quad in front of it; the box only tells where (it touches nothing)
+		speed.transform.rotation = hud.transform.rotation;
+		Kit.Box(speed, new Vector3(0, 0, 1), Vector3.zero, true);
 		speed.AddComponent<TimeFading>();
 		GameObject blue = Kit.Make("bluefilter", speed.transform, new Vector3(0, 0, 0.5f));
 		Kit.Sprite(blue, "bluefilter");

@@ -85,11 +85,30 @@ public class Ploufplus : MonoBehaviour
 			return;
 		}
 		
-		if(mRenderer.enabled && !mAnimation.IsPlaying(animationName))
+		if(mRenderer.enabled)
 		{
-			mRenderer.enabled = false;
+			// A tap skips the splash, as in FallInWaterManager
+			bool isSkipped = Input.GetMouseButtonUp(0);
 			
-			gameObject.SampleAnimation(mAnimation.clip, 0);
+			foreach(Touch touch in Input.touches)
+			{
+				if(touch.phase == TouchPhase.Ended)
+				{
+					isSkipped = true;
+				}
+			}
+			
+			if(isSkipped)
+			{
+				mAnimation.Stop();
+			}
+			
+			if(!mAnimation.IsPlaying(animationName))
+			{
+				mRenderer.enabled = false;
+				
+				gameObject.SampleAnimation(mAnimation.clip, 0);
+			}
 		}
 	}
 }

@@ -93,6 +93,7 @@ public class BlueFilter : MonoBehaviour
 					{
 						mCurrentTime          -= startingTime;
 						mState                 = (int)STATE.STARTING;
+						mRenderer.enabled      = true;
 						Color localColor       = Color.white;localColor.a=0.0f;
 				  	  	mRenderer.material.SetColor("_Color",localColor);
 					}
