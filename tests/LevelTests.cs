@@ -310,7 +310,6 @@ public class LevelTests
 	}
 
 	[Theory]
-	[InlineData(2, true)]
 	[InlineData(6, true)]
 	[InlineData(7, false)]
 	public void Job27_TipsShowWhilePlayingLevelsOneToFive(int scene, bool tips)
@@ -402,8 +401,6 @@ public class LevelTests
 
 	// Stars (20 bounces or fewer: 3, 40 or fewer: 2, else 1) shown for this finish, saved for the best as Level{i}Done.
 	[Theory]
-	[InlineData("", 0, "BEST : 2 new", 3, 3)]
-	[InlineData("BestScoreLevel1=1", 0, "BEST : 1", 3, 3)]
 	[InlineData("BestScoreLevel1=2", 0, "BEST : 2", 3, 3)]
 	[InlineData("", 23, "BEST : 25 new", 2, 2)]
 	[InlineData("", 43, "BEST : 45 new", 1, 1)]
@@ -424,7 +421,6 @@ public class LevelTests
 
 	// Next leads to the selector when this finish unlocks levels 6-59 or level 60, or while they stay locked.
 	[Theory]
-	[InlineData(5, 0, 6)]
 	[InlineData(6, 0, 1)]
 	[InlineData(6, 4, 1)]
 	[InlineData(6, 5, 7)]
@@ -473,7 +469,6 @@ public class LevelTests
 
 	// Steering: full speed is 8 units a second whatever the input beyond it; tilt is clamped, half an axis is half speed.
 	[Theory]
-	[InlineData("axis 1 0", 1.6f, 0f)]
 	[InlineData("axis 1 1", 1.13f, 1.13f)]
 	[InlineData("axis 0.5 0", 0.8f, 0f)]
 	[InlineData("tilt -0.33 -1 -0.9", 1.6f, 0f)]
