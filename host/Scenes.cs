@@ -226,7 +226,9 @@ public static class Scenes
 
 		GameObject pulpa = Kit.Make("Pulpa", null, new Vector3(8, 0, 10));
 		Kit.Sprite(pulpa, "pulpa");
-		pulpa.AddComponent<TextureAnimationPulpa>();
+		TextureAnimationPulpa sheet = pulpa.AddComponent<TextureAnimationPulpa>();
+		sheet.fadeBeginning = 0.2f;
+		sheet.fadeEnding = 0.2f;
 
 		GameObject waves = Kit.Make("Waves");
 		AudioSource wavesSource = Kit.Audio(waves, "waves", true);

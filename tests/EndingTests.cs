@@ -179,12 +179,14 @@ public class EndingTests
 	public void PulpaSpriteSheetShowsItsSixteenFramesRowByRow()
 	{
 		Session session = Game.Start(2, "Language=EN");
+		Material sheet = Screenshot.Find("Pulpa").GetComponent<Renderer>().material;
 		List<string> frames = new List<string>();
 		for (int frame = 0; frame < 32; frame++)
 		{
 			session.Run("wait 0.034");
-			string offset = Offset(session, "Pulpa");
-			if (offset != null && (frames.Count == 0 || frames[frames.Count - 1] != offset))
+			string offset = "(" + sheet.mainTextureOffset.x.ToString("0.##", CultureInfo.InvariantCulture) + ", "
+				+ sheet.mainTextureOffset.y.ToString("0.##", CultureInfo.InvariantCulture) + ")";
+			if (frames.Count == 0 || frames[frames.Count - 1] != offset)
 				frames.Add(offset);
 		}
 		List<string> expected = new List<string>();

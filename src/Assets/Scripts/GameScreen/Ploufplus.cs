@@ -64,30 +64,11 @@ public class Ploufplus : MonoBehaviour
 			return;
 		}
 		
-		if(mRenderer.enabled)
+		if(mRenderer.enabled && !mAnimation.IsPlaying(animationName))
 		{
-			// A tap skips the splash, as in FallInWaterManager
-			bool isSkipped = Input.GetMouseButtonUp(0);
+			mRenderer.enabled = false;
 			
-			foreach(Touch touch in Input.touches)
-			{
-				if(touch.phase == TouchPhase.Ended)
-				{
-					isSkipped = true;
-				}
-			}
-			
-			if(isSkipped)
-			{
-				mAnimation.Stop();
-			}
-			
-			if(!mAnimation.IsPlaying(animationName))
-			{
-				mRenderer.enabled = false;
-				
-				gameObject.SampleAnimation(mAnimation.clip, 0);
-			}
+			gameObject.SampleAnimation(mAnimation.clip, 0);
 		}
 	}
 }
