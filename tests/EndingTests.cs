@@ -17,16 +17,6 @@ public class EndingTests
 		return float.Parse(line.Substring(line.LastIndexOf("alpha ") + 6), CultureInfo.InvariantCulture);
 	}
 
-	// The texture offset `show` gives an object by its name, null when it is not shown.
-	static string Offset(Session session, string name)
-	{
-		string line = session.Shown().Split('\n').FirstOrDefault(l => l.Contains("  " + name + " at "));
-		if (line == null)
-			return null;
-		int start = line.IndexOf(" offset ") + 8;
-		return line.Substring(start, line.IndexOf(" alpha ") - start);
-	}
-
 	[Fact]
 	public void PictureFillsTheScreenThenTheStaffRoll()
 	{
