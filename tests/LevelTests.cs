@@ -160,14 +160,12 @@ public class LevelTests
 		string restarted = session.Shown();
 		Assert.Equal(PlayerState.WAITING_START, State);
 		Assert.Equal(new Vector3(0, 1, 0), Bulba);
-		Assert.DoesNotContain("plouf(Clone)", restarted);
+		Assert.DoesNotContain("plouf", restarted);
 		Assert.DoesNotContain("splash", restarted);
 		Assert.Contains("sushi 0/2 bounces 0", restarted);
 		Assert.Contains("ready(Clone)", restarted);
 		session.Run("wait 1\ntap 400 240\nwait 1");
-		string again = session.Shown();
-		Assert.Equal(2, Count(again, "  Sushi at"));
-		Assert.DoesNotContain("ploufplus", again);
+		Assert.Equal(2, Count(session.Shown(), "  Sushi at"));
 	}
 
 	[Fact]

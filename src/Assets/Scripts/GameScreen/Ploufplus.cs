@@ -64,7 +64,8 @@ public class Ploufplus : MonoBehaviour
 			return;
 		}
 		
-		if(mRenderer.enabled && !mAnimation.IsPlaying(animationName))
+		// Ends with its animation, or with the main splash when a tap skips it
+		if(mRenderer.enabled && (!mAnimation.IsPlaying(animationName) || !FallInWaterManager.Instance.IsActive))
 		{
 			mRenderer.enabled = false;
 			
