@@ -191,15 +191,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			foreach (Coroutine coroutine in sCoroutines)
-			{
-				if (coroutine.mOwner == (object)owner)
-					coroutine.mDone = true;
-			}
-		}
-
 		static void Advance(Coroutine coroutine)
 		{
 			bool more;

@@ -190,14 +190,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 down
-		{
-			get
-			{
-				return new Vector3(0f, -1f, 0f);
-			}
-		}
-
 		public static Vector3 forward
 		{
 			get
@@ -206,27 +198,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 back
-		{
-			get
-			{
-				return new Vector3(0f, 0f, -1f);
-			}
-		}
-
 		public static Vector3 right
 		{
 			get
 			{
 				return new Vector3(1f, 0f, 0f);
-			}
-		}
-
-		public static Vector3 left
-		{
-			get
-			{
-				return new Vector3(-1f, 0f, 0f);
 			}
 		}
 
@@ -264,16 +240,6 @@ namespace UnityEngine
 			this = normalized;
 		}
 
-		public static float Dot(Vector3 a, Vector3 b)
-		{
-			return a.x * b.x + a.y * b.y + a.z * b.z;
-		}
-
-		public static Vector3 Cross(Vector3 a, Vector3 b)
-		{
-			return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-		}
-
 		public static Vector3 Scale(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -283,11 +249,6 @@ namespace UnityEngine
 		{
 			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static float Distance(Vector3 a, Vector3 b)
-		{
-			return (a - b).magnitude;
 		}
 
 		public static Vector3 operator +(Vector3 a, Vector3 b)
@@ -773,34 +734,14 @@ namespace UnityEngine
 			return (float)System.Math.Sqrt(f);
 		}
 
-		public static float Sin(float f)
-		{
-			return (float)System.Math.Sin(f);
-		}
-
-		public static float Cos(float f)
-		{
-			return (float)System.Math.Cos(f);
-		}
-
 		public static float Tan(float f)
 		{
 			return (float)System.Math.Tan(f);
 		}
 
-		public static float Atan2(float y, float x)
-		{
-			return (float)System.Math.Atan2(y, x);
-		}
-
 		public static float Floor(float f)
 		{
 			return (float)System.Math.Floor(f);
-		}
-
-		public static int FloorToInt(float f)
-		{
-			return (int)System.Math.Floor(f);
 		}
 
 		// Halves go to the even number, as in Unity.
@@ -815,15 +756,6 @@ namespace UnityEngine
 		}
 
 		// 1 for zero and up, -1 below zero, as in Unity.
-		public static float Sign(float f)
-		{
-			return f >= 0f ? 1f : -1f;
-		}
-
-		public static float Pow(float f, float p)
-		{
-			return (float)System.Math.Pow(f, p);
-		}
 	}
 
 	public struct Color
@@ -857,27 +789,11 @@ namespace UnityEngine
 			}
 		}
 
-		public static Color black
-		{
-			get
-			{
-				return new Color(0f, 0f, 0f, 1f);
-			}
-		}
-
 		public static Color red
 		{
 			get
 			{
 				return new Color(1f, 0f, 0f, 1f);
-			}
-		}
-
-		public static Color clear
-		{
-			get
-			{
-				return new Color(0f, 0f, 0f, 0f);
 			}
 		}
 

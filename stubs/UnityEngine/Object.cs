@@ -419,11 +419,6 @@ namespace UnityEngine
 		{
 			return Engine.StartCoroutine(this, routine);
 		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -497,11 +492,6 @@ namespace UnityEngine
 			return new List<Transform>(mChildren).GetEnumerator();
 		}
 
-		public int childCount
-		{
-			get { return mChildren.Count; }
-		}
-
 		public Transform root
 		{
 			get { return mParent == null ? this : mParent.root; }
@@ -571,12 +561,6 @@ namespace UnityEngine
 		{
 			get { return rotation.eulerAngles; }
 			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return mLocalRotation.eulerAngles; }
-			set { mLocalRotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 forward

@@ -30,7 +30,6 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public Vector3 normal;
-		public Vector3 moveDirection;
 
 		public GameObject gameObject
 		{
@@ -128,7 +127,6 @@ namespace UnityEngine
 					ControllerColliderHit hit = new ControllerColliderHit();
 					hit.collider = blocker;
 					hit.normal = normal;
-					hit.moveDirection = motion.normalized;
 					GetBox(out min, out max);
 					hit.point = (min + max) * 0.5f - Vector3.Scale(normal, (max - min) * 0.5f);
 					hits.Add(hit);
