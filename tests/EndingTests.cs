@@ -33,7 +33,7 @@ public class EndingTests
 	public void StaffRollShowsNamesAndATapReturnsToTheMenu()
 	{
 		Session session = Game.Start(63, "Language=EN Music=1");
-		Assert.True(Frames.Until(session, () => session.Shown().Contains("text \"Game published by\""), 13));
+		Assert.True(session.Until(() => session.Shown().Contains("text \"Game published by\""), 13));
 		Assert.Contains("text \"EVDENIX\"", session.Shown());
 		Assert.True(session.Saw("sound: Music/staffroll (loop)"));
 		session.Run("tap 400 240\nwait 0.1");
@@ -52,17 +52,17 @@ public class EndingTests
 	public void StaffRollFadesEachScreenOutOfWhiteAndBack()
 	{
 		Session session = Game.Start(63, "Language=EN");
-		Assert.True(Frames.Until(session, () => Alpha(session, "whitescreen(Clone)") == 1, 2));
+		Assert.True(session.Until(() => Alpha(session, "whitescreen(Clone)") == 1, 2));
 		session.Run("wait 3");
 		Assert.Equal(1, Alpha(session, "whitescreen(Clone)"));
-		Assert.True(Frames.Until(session, () => Alpha(session, "whitescreen(Clone)") < 1, 4));
+		Assert.True(session.Until(() => Alpha(session, "whitescreen(Clone)") < 1, 4));
 		session.Run("wait 0.5");
 		Assert.InRange(Alpha(session, "whitescreen(Clone)"), 0.4f, 0.6f);
 		session.Run("wait 1");
 		Assert.Equal(0, Alpha(session, "whitescreen(Clone)"));
 		session.Run("wait 1");
 		Assert.InRange(Alpha(session, "whitescreen(Clone)"), 0.4f, 0.6f);
-		Assert.True(Frames.Until(session, () => session.Shown().Contains("text \"Game published by\""), 4));
+		Assert.True(session.Until(() => session.Shown().Contains("text \"Game published by\""), 4));
 		Assert.True(Alpha(session, "whitescreen(Clone)") > 0.9f);
 	}
 
@@ -77,11 +77,11 @@ public class EndingTests
 			PlayerPrefs.SetInt("Level" + level + "Done", 1);
 		Session session = new Session(null, width, height, 0);
 		session.Run("wait 2\ntap 200 100\nwait 2.5\ntap MenuButton01");
-		Assert.True(Frames.Until(session, () => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "introduction"), 2));
-		Assert.True(Frames.Until(session, () => session.Saw("scene 1 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
+		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "introduction"), 2));
+		Assert.True(session.Until(() => session.Saw("scene 1 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
 		session.Run("wait 1\ntap sign 1");
-		Assert.True(Frames.Until(session, () => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "loading"), 3));
-		Assert.True(Frames.Until(session, () => session.Saw("scene 2 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
+		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "loading"), 3));
+		Assert.True(session.Until(() => session.Saw("scene 2 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
 	}
 
 	[Fact]
@@ -196,7 +196,7 @@ public class EndingTests
 		session.Run("wait 1\ntap 400 240\nwait 1");
 		Assert.False(birds.IsPlaying("flyAway"));
 		session.Run("axis -0.7 0.7");
-		Assert.True(Frames.Until(session, () => birds.IsPlaying("flyAway"), 2));
+		Assert.True(session.Until(() => birds.IsPlaying("flyAway"), 2));
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 // Drives the game through the host's session as a player does: commands in, printed lines out.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -46,5 +47,17 @@ public static class Game
 	public static bool Saw(this Session session, string text)
 	{
 		return session.Output.Any(line => line.Contains(text));
+	}
+
+	// Runs frame by frame until `done` holds, for `seconds` at most; false if it never did.
+	public static bool Until(this Session session, Func<bool> done, float seconds)
+	{
+		for (int frame = 0; frame < seconds * Session.FramesPerSecond; frame++)
+		{
+			if (done())
+				return true;
+			session.Wait(1f / Session.FramesPerSecond);
+		}
+		return done();
 	}
 }

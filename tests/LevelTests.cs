@@ -31,23 +31,11 @@ public class LevelTests
 		get { return PlayerStatus.Instance.transform.position; }
 	}
 
-	// Runs frames until the condition holds, at most `seconds`.
-	static bool Until(Session session, Func<bool> condition, float seconds)
-	{
-		for (int frame = 0; frame < seconds * Session.FramesPerSecond; frame++)
-		{
-			if (condition())
-				return true;
-			session.Wait(1f / Session.FramesPerSecond);
-		}
-		return condition();
-	}
-
 	// Bulba's highest point over the next `seconds`.
 	static float Highest(Session session, float seconds)
 	{
 		float top = Bulba.y;
-		Until(session, () => { top = Mathf.Max(top, Bulba.y); return false; }, seconds);
+		session.Until(() => { top = Mathf.Max(top, Bulba.y); return false; }, seconds);
 		return top;
 	}
 
@@ -146,7 +134,7 @@ public class LevelTests
 	{
 		Session session = Play(2);
 		session.Run("axis 1 0\nwait 0.4\n" + OffTheEdge);
-		Assert.True(Until(session, () => State == PlayerState.IN_WATER, 2));
+		Assert.True(session.Until(() => State == PlayerState.IN_WATER, 2));
 		session.Run("wait 0.5");
 		string splashing = session.Shown();
 		Assert.Contains("plouf(Clone)", splashing);
@@ -173,7 +161,7 @@ public class LevelTests
 	{
 		Session session = Play(2);
 		session.Run("axis 1 0");
-		Assert.True(Until(session, () => State == PlayerState.ENNEMI_HIT, 2));
+		Assert.True(session.Until(() => State == PlayerState.ENNEMI_HIT, 2));
 		session.Run("axis 0 0\nwait 0.1");
 		float hitX = Bulba.x;
 		string bang = session.Shown();
@@ -181,10 +169,10 @@ public class LevelTests
 		Assert.Contains("particles bangparticles(Clone) emitted 20", bang);
 		Assert.True(session.Saw("sound: bang"));
 
-		Assert.True(Until(session, () => State == PlayerState.DEAD, 3));
+		Assert.True(session.Until(() => State == PlayerState.DEAD, 3));
 		Assert.True(Bulba.x < hitX - 2);
 		Assert.Contains("bulbaeffect(Clone)", session.Shown());
-		Assert.True(Until(session, () => State == PlayerState.WAITING_START, 2));
+		Assert.True(session.Until(() => State == PlayerState.WAITING_START, 2));
 		Assert.Equal(new Vector3(0, 1, 0), Bulba);
 	}
 
@@ -201,11 +189,11 @@ public class LevelTests
 
 		session = Play(2);
 		session.Run("axis 0 -1\nwait 0.5\naxis 0 0");
-		Assert.True(Until(session, () => State == PlayerState.BIG_JUMP, 1));
+		Assert.True(session.Until(() => State == PlayerState.BIG_JUMP, 1));
 		Assert.True(session.Saw("sound: superjump"));
 		Assert.True(Highest(session, 1f) > 10);
 		Assert.Contains("speedlines(Clone)", session.Shown());
-		Assert.True(Until(session, () => session.Shown().Contains("  bluefilter at"), 1.5f));
+		Assert.True(session.Until(() => session.Shown().Contains("  bluefilter at"), 1.5f));
 	}
 
 	[Fact]
@@ -217,11 +205,11 @@ public class LevelTests
 		Assert.Equal(PlayerState.NORMAL, State);
 		Assert.DoesNotContain("particles Wind emitting", session.Shown());
 
-		Assert.True(Until(session, () => State == PlayerState.BLOWED, 1));
+		Assert.True(session.Until(() => State == PlayerState.BLOWED, 1));
 		Assert.Contains("particles Wind emitting", session.Shown());
 		Assert.True(session.Saw("sound: wind"));
-		Assert.True(Until(session, () => State == PlayerState.BLOWED_END, 2));
-		Assert.True(Until(session, () => State == PlayerState.NORMAL, 2));
+		Assert.True(session.Until(() => State == PlayerState.BLOWED_END, 2));
+		Assert.True(session.Until(() => State == PlayerState.NORMAL, 2));
 		Assert.True(Bulba.x > -1);
 	}
 
@@ -243,10 +231,10 @@ public class LevelTests
 		session = Play(2);
 		Collider plank = Screenshot.Find("Plank").GetComponent<Collider>();
 		session.Run(ToPlank);
-		Assert.True(Until(session, () => State == PlayerState.IN_WATER, 3));
+		Assert.True(session.Until(() => State == PlayerState.IN_WATER, 3));
 		Assert.True(session.Saw("sound: fallingwood"));
 		Assert.True(plank.isTrigger);
-		Assert.True(Until(session, () => State == PlayerState.WAITING_START, 2));
+		Assert.True(session.Until(() => State == PlayerState.WAITING_START, 2));
 		Assert.False(plank.isTrigger);
 		Assert.Equal(LayerMask.NameToLayer("Ground"), plank.gameObject.layer);
 	}
@@ -338,7 +326,7 @@ public class LevelTests
 
 		int from = session.Output.Count;
 		session.Run("axis 0 -1\nwait 0.25\naxis 1 0\nwait 0.3\naxis 0 0");
-		Assert.True(Until(session, () => State == PlayerState.LEVEL_FINISHED, 2));
+		Assert.True(session.Until(() => State == PlayerState.LEVEL_FINISHED, 2));
 		session.Run("wait 0.2");
 		Assert.Contains("particles CrowParticles emitted 15", session.Shown());
 		Assert.Contains("analytics: FinishLevel60", session.Since(from));
@@ -462,7 +450,7 @@ public class LevelTests
 		Assert.Equal(12, boat.position.z, 2);
 
 		session.Run(OffTheEdge);
-		Assert.True(Until(session, () => State == PlayerState.WAITING_START, 4));
+		Assert.True(session.Until(() => State == PlayerState.WAITING_START, 4));
 		Assert.Equal(new Vector3(0, -0.5f, 9), platform.position);
 		Assert.True(movement.IsWaiting);
 	}

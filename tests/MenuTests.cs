@@ -3,21 +3,6 @@ using System;
 using UnityEngine;
 using Xunit;
 
-public static class Frames
-{
-	// Runs frame by frame until `done` holds, for `seconds` at most; false if it never did.
-	public static bool Until(Session session, Func<bool> done, float seconds)
-	{
-		for (int frame = 0; frame < seconds * Session.FramesPerSecond; frame++)
-		{
-			if (done())
-				return true;
-			session.Run("wait 0.034");
-		}
-		return done();
-	}
-}
-
 public class MenuTests
 {
 	static readonly string[] Flags = { "EN", "FR", "ES", "DE", "JP", "KR", "CN", "CT" };
@@ -49,7 +34,7 @@ public class MenuTests
 	public void FirstLaunchFlagChoosesTheLanguage()
 	{
 		Session session = Game.Start(0);
-		Assert.True(Frames.Until(session, () => Screenshot.Find("CT") != null, 2));
+		Assert.True(session.Until(() => Screenshot.Find("CT") != null, 2));
 		string shown = session.Shown();
 		foreach (string flag in Flags)
 			Assert.Contains("button " + flag + " ", shown);
@@ -266,8 +251,8 @@ public class MenuTests
 	{
 		Session session = MainMenu("Language=EN Level0Done=1 Level1Done=1 Level2Done=1 Level3Done=1 Level4Done=1");
 		session.Run("tap MenuButton01");
-		Assert.True(Frames.Until(session, () => session.Shown().Contains("LoadingRenderer at (400, 240) texture Menu/HD/introduction"), 2));
-		Assert.True(Frames.Until(session, () => session.Saw("scene 1 loaded"), 2));
+		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (400, 240) texture Menu/HD/introduction"), 2));
+		Assert.True(session.Until(() => session.Saw("scene 1 loaded"), 2));
 		Assert.Equal(1, PlayerPrefs.GetInt("IsFromMenu"));
 	}
 
