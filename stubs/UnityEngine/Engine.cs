@@ -227,14 +227,8 @@ namespace UnityEngine
 
 		internal static void Destroy(Object obj)
 		{
-			if (!IsAliveObject(obj))
-				return;
-			sToDestroy.Add(obj);
-		}
-
-		static bool IsAliveObject(Object obj)
-		{
-			return !Object.IsNull(obj);
+			if (!Object.IsNull(obj))
+				sToDestroy.Add(obj);
 		}
 
 		static void Kill(GameObject go)
@@ -287,7 +281,7 @@ namespace UnityEngine
 					Send(behaviour, "Start");
 				}
 			}
-			Physics.CheckTriggers(objects);
+			Physics.CheckTriggers();
 			foreach (MonoBehaviour behaviour in behaviours)
 			{
 				if (behaviour.mAlive && behaviour.mStarted && behaviour.enabled && behaviour.gameObject.mAlive)

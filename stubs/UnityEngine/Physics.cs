@@ -245,7 +245,7 @@ namespace UnityEngine
 		}
 
 		// Once a frame: each controller against each trigger, Enter / Stay / Exit to the scripts of both.
-		internal static void CheckTriggers(List<GameObject> objects)
+		internal static void CheckTriggers()
 		{
 			List<Collider> colliders = AllColliders();
 			HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
