@@ -370,22 +370,13 @@ public static class Scenes
 		hud.sushiCountPrefab = Kit.Prefab(count);
 
 		hud.waterPrefab = Kit.Prefab(Kit.Sprite(Kit.Make("water"), "water").gameObject);
-		GameObject plouf = Kit.Make("plouf");
-		Kit.Clips(plouf, "plouf:1.5");
-		Kit.Sprite(plouf, "plouf");
-		Kit.Audio(plouf, "plouf", false);
-		plouf.AddComponent<FallInWaterManager>().animationName = "plouf";
-		hud.ploufPrefab = Kit.Prefab(plouf);
-		GameObject ploufPlus = Kit.Make("ploufplus");
-		Kit.Clips(ploufPlus, "ploufplus:1.5");
-		Kit.Sprite(ploufPlus, "ploufplus");
-		ploufPlus.AddComponent<Ploufplus>().animationName = "ploufplus";
-		hud.ploufPlusPrefab = Kit.Prefab(ploufPlus);
-		GameObject splash = Kit.Make("splash");
-		Kit.Clips(splash, "splash:1");
-		Kit.Sprite(splash, "splash");
-		splash.AddComponent<Splash>().animationName = "splash";
-		hud.SplashPrefab = Kit.Prefab(splash);
+		hud.ploufPrefab = Effect<FallInWaterManager>("plouf", "plouf:1.5");
+		hud.ploufPrefab.GetComponent<FallInWaterManager>().animationName = "plouf";
+		Kit.Audio(hud.ploufPrefab.gameObject, "plouf", false);
+		hud.ploufPlusPrefab = Effect<Ploufplus>("ploufplus", "ploufplus:1.5");
+		hud.ploufPlusPrefab.GetComponent<Ploufplus>().animationName = "ploufplus";
+		hud.SplashPrefab = Effect<Splash>("splash", "splash:1");
+		hud.SplashPrefab.GetComponent<Splash>().animationName = "splash";
 
 		GameObject music = Kit.Make("MusicPlayer");
 		Kit.Audio(music, null, false).loop = true;
@@ -393,12 +384,9 @@ public static class Scenes
 		hud.MusicPlayerPrefab = Kit.Prefab(music);
 		hud.JumpEffectPrefab = Effect<JumpEffectManager>("jumpeffect", "begin", "end");
 		hud.BulbaEffectPrefab = Effect<BulbaEffectManager>("bulbaeffect", "dust", "superjump", "mort");
-		GameObject bang = Kit.Make("bang");
-		Kit.Clips(bang, "bang");
-		Kit.Sprite(bang, "bang");
-		Kit.Audio(bang, "bang", false);
-		bang.AddComponent<Bang>().animationName = "bang";
-		hud.BangPrefab = Kit.Prefab(bang);
+		hud.BangPrefab = Effect<Bang>("bang", "bang");
+		hud.BangPrefab.GetComponent<Bang>().animationName = "bang";
+		Kit.Audio(hud.BangPrefab.gameObject, "bang", false);
 		hud.BangParticlesPrefab = Kit.Prefab(Kit.Particles(Kit.Make("bangparticles"), "stars").gameObject.AddComponent<BangParticles>()).transform;
 		GameObject superJump = Kit.Make("superjumpparticles");
 		SuperJumpParticles particles = superJump.AddComponent<SuperJumpParticles>();
