@@ -77,10 +77,11 @@ public static class Scenes
 		menu.MenuHelpMessagePrefab = Kit.Prefab(helpMessage).transform;
 	}
 
-	// Scene 1: the level selector, a row of 60 signs along x.
+	// Scene 1: the level selector, a row of 60 signs along x: signs 1-5, the drawbridge, then signs 6-60
+	// from just past the view's right edge when the camera stops at the drawbridge (x -198).
 	public static float SignX(int id)
 	{
-		return -250 + (id - 1) * 8.2f;
+		return id <= 5 ? -250 + (id - 1) * 8.2f : -185 + (id - 6) * 7.7f;
 	}
 
 	static void Selector()
@@ -95,12 +96,13 @@ public static class Scenes
 		follower.BulbaLevelQuitSound = Kit.Clip("quit", 1);
 		Kit.Sprite(bulba, "bulba");
 
-		LevelSelector selector = camera.AddComponent<LevelSelector>();
+		LevelSelector selector = Kit.Make("LevelSelector").AddComponent<LevelSelector>();
 		selector.MinimumX = -251;
 		selector.MaximumX = 241;
 		selector.PancartesAnimation = Kit.Clips(Kit.Make("Pancartes"), "pancarte");
-		selector.Pontlevis = Kit.Make("Pontlevis", null, new Vector3(-205, 0, 0));
+		selector.Pontlevis = Kit.Make("Pontlevis", null, new Vector3(-204, 1, 0));
 		Kit.Clips(selector.Pontlevis, "close");
+		Kit.Sprite(selector.Pontlevis, "pontlevis");
 		selector.starsPrefab = Kit.Prefab(Kit.Sprite(Kit.Make("stars"), "stars").gameObject);
 		selector.lockerPrefab = Kit.Prefab(Kit.Sprite(Kit.Make("locker"), "locker").gameObject);
 		selector.ArrowPrefab = Kit.Prefab(Kit.Sprite(Kit.Make("arrow"), "arrow").gameObject);
@@ -442,6 +444,7 @@ public static class Scenes
 		Kit.Clips(camera, "finish");
 		Kit.Audio(camera, "Music/staffroll", false).loop = true;
 		ConclusionManager conclusion = camera.AddComponent<ConclusionManager>();
+		conclusion.screenCount = 44;
 		GameObject label = Kit.Make("label");
 		label.AddComponent<TextMesh>();
 		Kit.Sprite(label, null);

@@ -26,7 +26,7 @@ public static class Screenshot
 		return camera == null ? Vector3.zero : camera.WorldToScreenPoint(world);
 	}
 
-	static bool OnScreen(Vector3 point)
+	public static bool OnScreen(Vector3 point)
 	{
 		return point.z > 0 && point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height;
 	}

@@ -129,7 +129,7 @@ public class Session
 		Touch(TouchPhase.Ended, to);
 	}
 
-	// A screen point: "X Y", a button's tag, "sign N", or an object's name.
+	// A screen point: "X Y", or where a button's tag, "sign N" or an object's name shows on screen.
 	bool Locate(string[] words, out Vector2 point)
 	{
 		point = Vector2.zero;
@@ -143,7 +143,8 @@ public class Session
 		GameObject target = Screenshot.Find(string.Join(" ", words, 1, words.Length - 1));
 		if (target == null)
 			return false;
-		point = Screenshot.ScreenPoint(target);
-		return true;
+		Vector3 screenPoint = Screenshot.ScreenPoint(target);
+		point = screenPoint;
+		return Screenshot.OnScreen(screenPoint);
 	}
 }

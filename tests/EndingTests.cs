@@ -40,8 +40,7 @@ public class EndingTests
 		Assert.True(session.Saw("scene 0 loaded"));
 
 		session = Game.Start(63, "Language=EN Music=0");
-		session.Run("wait 112");
-		Assert.Contains("text \"Great singer\"", session.Shown());
+		Assert.True(session.Until(() => session.Shown().Contains("text \"THE END\""), 140));
 		Assert.False(session.Saw("scene 0 loaded"));
 		session.Run("wait 4");
 		Assert.True(session.Saw("scene 0 loaded"));

@@ -64,6 +64,11 @@ public class SelectorTests
 		Assert.False(session.Saw("scene 2 loaded"));
 		Assert.Contains("Bulba at (400", session.Shown());
 
+		session = Game.Start(1, "Language=EN");
+		session.Run("wait 1");
+		Assert.Contains("Pancarte1 at (441.57, 198.43)", session.Shown());
+		Assert.Contains("arrow(Clone) at (400, 271.66)", session.Shown());
+
 		session = FromMenu(Done(2));
 		Assert.True(session.Saw("analytics: StartLevel3"));
 		Assert.True(session.Saw("scene 4 loaded"));
@@ -229,13 +234,29 @@ public class SelectorTests
 		Assert.Equal(-251, CameraX);
 	}
 
-	// Rules: sign 60 shows a locker and opens nothing until levels 1-59 are done.
+	// Rules: the camera stops at the drawbridge, with no sign past it on screen, until levels 1-5 are done.
 	[Theory]
-	[InlineData(58, false)]
-	[InlineData(59, true)]
-	public void SignSixtyIsLockedUntilLevelsOneToFiftyNineAreDone(int done, bool opens)
+	[InlineData(4, false)]
+	[InlineData(5, true)]
+	public void SignsPastTheDrawbridgeOpenOnceLevelsOneToFiveAreDone(int done, bool opens)
 	{
-		Session session = Game.Start(1, "Language=EN LastLevel=60 " + Done(done));
+		Session session = Game.Start(1, "Language=EN LastLevel=6 " + Done(done));
+		session.Run("wait 1");
+		Assert.Equal(opens ? Scenes.SignX(6) - 1 : -198, CameraX);
+		Assert.Equal(!opens, session.Shown().Contains("Pontlevis at"));
+		Assert.Equal(opens, session.Shown().Contains("Pancarte6 at"));
+		session.Run("tap sign 6\nwait 2");
+		Assert.Equal(!opens, session.Saw("no sign 6 on screen"));
+		Assert.Equal(opens, session.Saw("analytics: StartLevel6"));
+	}
+
+	// Rules: sign 60 shows a locker and opens nothing until levels 1-59 are done; the unlock brings the camera to it.
+	[Theory]
+	[InlineData(58, "LastLevel=60", false)]
+	[InlineData(59, "animateEnd=1", true)]
+	public void SignSixtyIsLockedUntilLevelsOneToFiftyNineAreDone(int done, string start, bool opens)
+	{
+		Session session = Game.Start(1, "Language=EN " + start + " " + Done(done));
 		session.Run("wait 1");
 		Assert.Equal(!opens, session.Shown().Contains("locker(Clone)"));
 		session.Run("tap sign 60\nwait 2");
