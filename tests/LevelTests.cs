@@ -196,6 +196,24 @@ public class LevelTests
 		Assert.True(session.Until(() => session.Shown().Contains("  bluefilter at"), 1.5f));
 	}
 
+	// The speed lines and the blue filter may have their renderer on a child, as their Awake allows.
+	[Theory]
+	[InlineData(typeof(TimeFading))]
+	[InlineData(typeof(BlueFilter))]
+	public void SuperJumpFadersRunTheRendererOnTheirChild(Type fader)
+	{
+		Session session = Play(2);
+		GameObject root = new GameObject("fader");
+		GameObject child = new GameObject("quad");
+		child.transform.parent = root.transform;
+		MeshRenderer quad = child.AddComponent<MeshRenderer>();
+		fader.GetMethod("Play").Invoke(root.AddComponent(fader), null);
+		session.Run("wait 1.3");
+		Assert.True(quad.enabled);
+		Assert.NotEqual(Vector2.zero, quad.material.mainTextureOffset);
+		Assert.False(session.Saw("NullReferenceException"));
+	}
+
 	[Fact]
 	public void Job23_WindmillBlowsBulbaAwayWhenItBlowsThenHeLandsNormally()
 	{
@@ -260,7 +278,11 @@ public class LevelTests
 		Assert.Equal(2, PlayerPrefs.GetInt("BestScoreLevel1"));
 		Assert.Equal(3, PlayerPrefs.GetInt("Level0Done"));
 
-		session.Run("tap " + button + "\nwait 1.5");
+		session.Run("tap " + button);
+		// The result box and its messages go with the stars, not after the delay they came in with
+		if (scene == 2)
+			Assert.True(session.Until(() => !session.Shown().Contains("resultstar"), 1) && !session.Shown().Contains("resultbox"));
+		session.Run("wait 1.5");
 		Assert.Contains(then, session.Since(from) + session.Shown());
 		Assert.Equal(scene, Application.loadedLevel);
 		if (scene == 2)
@@ -426,14 +448,18 @@ public class LevelTests
 	}
 
 	// The platform goes to and fro between its beacons once touched and comes back waiting when the level restarts;
-	// the boat loops along its path from the start.
-	[Fact]
-	public void PlatformAndBoatPaths()
+	// the boat loops along its path from the start. Both turn back the same at the path's ends when set not to loop.
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void PlatformAndBoatPaths(bool looping)
 	{
 		Session session = Play(2);
 		Transform platform = Screenshot.Find("MobilePlatform").transform;
 		Transform boat = Screenshot.Find("Boat").transform;
 		PlateformMovement movement = platform.GetComponent<PlateformMovement>();
+		movement.isLooping = looping;
+		boat.GetComponent<PathFollower>().isLooping = looping;
 		Near(-12, boat.position.x, 0.3f);
 		session.Run("wait 1");
 		Assert.Equal(new Vector3(0, -0.5f, 9), platform.position);

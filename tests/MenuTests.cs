@@ -60,7 +60,7 @@ public class MenuTests
 		Assert.DoesNotContain("touchscreen", title);
 		session.Run("wait 1.5");
 		Assert.Contains("touchscreen(Clone)", session.Shown());
-		session.Run("tap 400 240\nwait 2.5");
+		session.Run("tap 400 240\nwait 1.7");
 		string menu = session.Shown();
 		foreach (string button in MainButtons)
 			Assert.Contains("button " + button + " ", menu);

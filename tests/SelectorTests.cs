@@ -67,7 +67,7 @@ public class SelectorTests
 		session = Game.Start(1, "Language=EN");
 		session.Run("wait 1");
 		Assert.Contains("Pancarte1 at (441.57, 198.43)", session.Shown());
-		Assert.Contains("arrow(Clone) at (400, 271.66)", session.Shown());
+		Assert.Contains("arrow(Clone) at (400, 271.66) texture LevelSelector/HD/arrow", session.Shown());
 
 		session = FromMenu(Done(2));
 		Assert.True(session.Saw("analytics: StartLevel3"));

@@ -192,7 +192,7 @@ public class LevelSelector : MonoBehaviour
 		if (arrow != null) {
 			Renderer renderer = arrow.GetComponentInChildren<Renderer>();
 			if (renderer != null) {
-				renderer.material.mainTexture = Resources.Load("LevelSelector/HD/locker") as Texture2D;
+				renderer.material.mainTexture = Resources.Load("LevelSelector/HD/arrow") as Texture2D;
 			}
 		}
 		

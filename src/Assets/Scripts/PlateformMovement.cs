@@ -148,7 +148,7 @@ public class PlateformMovement : MonoBehaviour {
             }
             else
             {
-                if (currentBalizeID == nbBalize - 1 || currentBalizeID == 0)
+                if (currentBalizeID + direction < 0 || currentBalizeID + direction >= nbBalize)
                     direction *= -1;
 
                 currentBalizeID += direction;

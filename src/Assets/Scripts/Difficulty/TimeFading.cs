@@ -69,11 +69,11 @@ public class TimeFading : MonoBehaviour
 
 		if (mIsActive) {
 			if (changeWay) {
-				renderer.material.SetTextureOffset("_MainTex", new Vector2(0, Mathf.Lerp(1,0, mTranslateTime / animationLength)));
+				mRenderer.material.SetTextureOffset("_MainTex", new Vector2(0, Mathf.Lerp(1,0, mTranslateTime / animationLength)));
 
 			}
 			else {
-				renderer.material.SetTextureOffset("_MainTex", new Vector2(0, Mathf.Lerp(0,1, mTranslateTime / animationLength)));
+				mRenderer.material.SetTextureOffset("_MainTex", new Vector2(0, Mathf.Lerp(0,1, mTranslateTime / animationLength)));
 			}
 
 			mTranslateTime += Time.deltaTime;

@@ -151,6 +151,8 @@ public class FadingSpriteInAndOut : MonoBehaviour
 	
 	public void Disappear()
 	{
+		delay = 0.0f;
+		
 		if(currentState != State.Active)
 		{
 			return;

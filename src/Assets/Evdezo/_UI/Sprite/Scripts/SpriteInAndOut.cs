@@ -111,6 +111,7 @@ public class SpriteInAndOut : MonoBehaviour
     }
 	public void Disappear()
 	{
+        delay = 0;
 
         if (currentState != State.Active)
 			return;

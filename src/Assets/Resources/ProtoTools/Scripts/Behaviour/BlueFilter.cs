@@ -77,9 +77,9 @@ public class BlueFilter : MonoBehaviour
 		if(mIsActive==true)
 		{
 			if(changeWay)
-			renderer.material.SetTextureOffset("_MainTex", new Vector2(0.0f, Mathf.Lerp(1.0f,0.0f, mTranslateTime/animationLength)));
+			mRenderer.material.SetTextureOffset("_MainTex", new Vector2(0.0f, Mathf.Lerp(1.0f,0.0f, mTranslateTime/animationLength)));
 			else
-			renderer.material.SetTextureOffset("_MainTex", new Vector2(0.0f, Mathf.Lerp(0.0f,1.0f, mTranslateTime/animationLength)));
+			mRenderer.material.SetTextureOffset("_MainTex", new Vector2(0.0f, Mathf.Lerp(0.0f,1.0f, mTranslateTime/animationLength)));
 			
 			mTranslateTime+=Time.deltaTime;
 			if(mTranslateTime>=animationLength)
