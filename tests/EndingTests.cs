@@ -1,4 +1,4 @@
-// The ending and the rest: jobs 29-35 of JOBS.md (full-screen picture, staff roll, loading page, music,
+// The ending and the rest (full-screen picture, staff roll, loading page, music,
 // debug log, start-up settings, scenery), then the rules they rest on.
 using System.Collections.Generic;
 using System.Globalization;

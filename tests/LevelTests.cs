@@ -1,4 +1,4 @@
-// A level (scenes 2..61), played through the host as a player does: jobs 17 to 28, then the rules they rest on.
+// A level (scenes 2..61), played through the host as a player does, then the rules they rest on.
 // The sample level: ground top y=0 over x,z in [-8,8], Bulba at (0,1,0), sushi at x=+3 and x=-3, enemy at x=+6,
 // jump zone at z=+4, Jumper at z=-4, windmill near x=-6 blowing toward +x, moving platform from z=9, plank at z=-9.
 using System;
@@ -69,7 +69,7 @@ public class LevelTests
 	[Theory]
 	[InlineData(2, "help(Clone)", "offset (0, 1)", "startmessage")]
 	[InlineData(3, "startmessage03(Clone)", "texture Game/numbers offset (0.2, 0)", "help(Clone)")]
-	public void Job17_StartShowsLevelNumberOrHelpAndReadyThenATapStarts(int scene, string message, string look, string absent)
+	public void StartShowsLevelNumberOrHelpAndReadyThenATapStarts(int scene, string message, string look, string absent)
 	{
 		Session session = Game.Start(scene, "Language=EN FX=1");
 		session.Run("wait 0.5");
@@ -93,7 +93,7 @@ public class LevelTests
 	[Theory]
 	[InlineData("axis 1 0", "axis 0 0")]
 	[InlineData("tilt -0.33 -0.5 -0.9", "tilt 0 0 0")]
-	public void Job18_BulbaBouncesByHimselfAndIsSteered(string steer, string stop)
+	public void BulbaBouncesByHimselfAndIsSteered(string steer, string stop)
 	{
 		Session session = Game.Start(2, "Language=EN");
 		session.Run("wait 1\n" + steer + "\nwait 1");
@@ -112,7 +112,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job19_EachSushiTakenDisappearsAndCountsTheLastFinishes()
+	public void EachSushiTakenDisappearsAndCountsTheLastFinishes()
 	{
 		Session session = Play(2);
 		int from = session.Output.Count;
@@ -130,7 +130,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job20_WaterSplashesThenRestartsTheLevelATapSkips()
+	public void WaterSplashesThenRestartsTheLevelATapSkips()
 	{
 		Session session = Play(2);
 		session.Run("axis 1 0\nwait 0.4\n" + OffTheEdge);
@@ -157,7 +157,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job21_EnemyBangsThrowsBulbaWhoDiesOnLandingAndTheLevelRestarts()
+	public void EnemyBangsThrowsBulbaWhoDiesOnLandingAndTheLevelRestarts()
 	{
 		Session session = Play(2);
 		session.Run("axis 1 0");
@@ -177,7 +177,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job22_JumpZoneGivesADirectedJumpAndTheJumperASuperJumpWithSpeedLinesAndBlueFilter()
+	public void JumpZoneGivesADirectedJumpAndTheJumperASuperJumpWithSpeedLinesAndBlueFilter()
 	{
 		Session session = Play(2);
 		session.Run("axis 0 1\nwait 0.5\naxis 0 0");
@@ -215,7 +215,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job23_WindmillBlowsBulbaAwayWhenItBlowsThenHeLandsNormally()
+	public void WindmillBlowsBulbaAwayWhenItBlowsThenHeLandsNormally()
 	{
 		Session session = Play(2);
 		session.Run("axis -1 0\nwait 0.8\naxis 0 0");
@@ -232,7 +232,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job24_PlatformStartsOnContactPlankCollapsesBoatFollowsItsPath()
+	public void PlatformStartsOnContactPlankCollapsesBoatFollowsItsPath()
 	{
 		Session session = Play(2);
 		Transform platform = Screenshot.Find("MobilePlatform").transform;
@@ -261,7 +261,7 @@ public class LevelTests
 	[InlineData("NaviNext", "analytics: StartLevel2", 3)]
 	[InlineData("NaviMenu", "scene 1 loaded", 1)]
 	[InlineData("NaviRetry", "ready(Clone)", 2)]
-	public void Job25_FinishShowsTheResultAndItsButtonsLeadOn(string button, string then, int scene)
+	public void FinishShowsTheResultAndItsButtonsLeadOn(string button, string then, int scene)
 	{
 		Session session = Play(2);
 		int from = session.Output.Count;
@@ -298,7 +298,7 @@ public class LevelTests
 	[InlineData("tap Pause")]
 	[InlineData("key Escape")]
 	[InlineData("pause")]
-	public void Job26_PauseOpensResumeContinues(string open)
+	public void PauseOpensResumeContinues(string open)
 	{
 		Session session = Game.Start(2, "Language=EN");
 		session.Run("wait 1\npause\nwait 0.5");
@@ -322,7 +322,7 @@ public class LevelTests
 	[Theory]
 	[InlineData(6, true)]
 	[InlineData(7, false)]
-	public void Job27_TipsShowWhilePlayingLevelsOneToFive(int scene, bool tips)
+	public void TipsShowWhilePlayingLevelsOneToFive(int scene, bool tips)
 	{
 		Session session = Game.Start(scene, "Language=EN");
 		session.Run("wait 1\ntap 400 240\nwait 1.5");
@@ -332,7 +332,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void Job28_CrowCroaksFliesToItsBeaconsIsKnockedOutAndTheEndingFollows()
+	public void CrowCroaksFliesToItsBeaconsIsKnockedOutAndTheEndingFollows()
 	{
 		Session session = Play(61);
 		Transform crow = Screenshot.Find("Crow").transform;

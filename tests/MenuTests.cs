@@ -1,4 +1,4 @@
-// The main menu (scene 0) as a player uses it: jobs 1-9 of JOBS.md, then the rules they rest on.
+// The main menu (scene 0) as a player uses it, then the rules they rest on.
 using System;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The level selector (scene 1), jobs 10 to 16 of JOBS.md, played through the host as a player would,
+// The level selector (scene 1), played through the host as a player would,
 // and the rules they rest on: SaveManager's unlocks and stars, the selector's clamps, the lock of sign 60.
 using System.Linq;
 using UnityEngine;
@@ -55,7 +55,6 @@ public class SelectorTests
 		return session.Output.Count(line => line.Contains(text));
 	}
 
-	// Job 10
 	[Fact]
 	public void EnteringFromTheMenuShowsBulbaOrStartsTheFirstUnfinishedLevel()
 	{
@@ -76,7 +75,6 @@ public class SelectorTests
 		Assert.True(session.Saw("pref IsFromMenu int 0"));
 	}
 
-	// Job 11
 	[Fact]
 	public void DraggingScrollsTheSignsAndBulbaWalksAfter()
 	{
@@ -98,7 +96,6 @@ public class SelectorTests
 		Assert.Equal(CameraX, BulbaX, 1);
 	}
 
-	// Job 12
 	[Fact]
 	public void TappingASignStartsItsLevel()
 	{
@@ -117,7 +114,6 @@ public class SelectorTests
 		Assert.True(session.Saw("pref Level3Played int 1"));
 	}
 
-	// Job 13
 	[Fact]
 	public void FinishedSignsShowTheirStarsAndTheCameraStartsAtTheLastLevel()
 	{
@@ -131,7 +127,6 @@ public class SelectorTests
 		Assert.Equal(3, shown.Split('\n').Count(line => line.Contains("stars(Clone)")));
 	}
 
-	// Job 14
 	[Fact]
 	public void NaviCancelOrEscapeReturnsToTheMenuAndTheShopButtonsWork()
 	{
@@ -161,7 +156,6 @@ public class SelectorTests
 		}
 	}
 
-	// Job 15
 	[Fact]
 	public void IdleShowsTheHandAndTheLockedEndTheBubble()
 	{
@@ -176,7 +170,6 @@ public class SelectorTests
 		Assert.True(ShowsWithin(session, "Bubble at", 6));
 	}
 
-	// Job 16
 	[Fact]
 	public void TheTapjoyPaidAppActionIsRegisteredOnceAfterLevelsOneToThreeWerePlayed()
 	{
