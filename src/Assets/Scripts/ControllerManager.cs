@@ -44,7 +44,7 @@ public class ControllerManager : MonoBehaviour {
 
   public Vector3 cameraOffset;
   public Vector3 gravity;
-  private int mLastState;
+  private int mLastGroundType;
 
   public AudioClip[] normalJump;
   public AudioClip[] woodJump;
@@ -264,7 +264,7 @@ public class ControllerManager : MonoBehaviour {
     mGroundHeight = transform.position.y;
 
     mGroundLayerMask = 1 << LayerMask.NameToLayer("Ground");
-    mGroundLayerMask |= 1 << (LayerMask.NameToLayer("Water") & 0x1F);
+    mGroundLayerMask |= 1 << LayerMask.NameToLayer("Water");
     mGroundNormal = Vector3.zero;
     mJumpingReachedApex = false;
     mJumping = false;
@@ -468,24 +468,24 @@ public class ControllerManager : MonoBehaviour {
         mJumpModificator = Vector3.zero;
         switch (PlayerStatus.Instance.mGroundType) {
 
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -494,24 +494,24 @@ public class ControllerManager : MonoBehaviour {
         PlayerStatus.Instance.EndEffect();
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -519,24 +519,24 @@ public class ControllerManager : MonoBehaviour {
         mAnimation.Play(mJumpAnimationList[4].name);
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -544,24 +544,24 @@ public class ControllerManager : MonoBehaviour {
         mAnimation.Play(mJumpAnimationList[4].name);
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -571,24 +571,24 @@ public class ControllerManager : MonoBehaviour {
         PlayerStatus.Instance.EndEffect();
         mAnimation.Play(mJumpAnimationList[0].name);
         switch (PlayerStatus.Instance.mGroundType) {
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -596,24 +596,24 @@ public class ControllerManager : MonoBehaviour {
         mAnimation.Play(mJumpAnimationList[0].name);
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = saltoJump[Random.Range(0,saltoJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -621,24 +621,24 @@ public class ControllerManager : MonoBehaviour {
         mAnimation.Play(mJumpAnimationList[0].name);
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
-          case 0:
+          case (int)GROUND_TYPE.NORMAL:
             audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 1:
+          case (int)GROUND_TYPE.WOOD:
             audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
-          case 2:
+          case (int)GROUND_TYPE.WOOD_COLLAPSE:
             audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
-            PlayerStatus.Instance.mGroundType = mLastState;
+            PlayerStatus.Instance.mGroundType = mLastGroundType;
             break;
         }
         break;
@@ -752,8 +752,8 @@ public class ControllerManager : MonoBehaviour {
       return;
     } else if (hit.gameObject.CompareTag("Respawn")) {
       hit.gameObject.GetComponent<PlayAndHide>().Play();
-      mLastState = PlayerStatus.Instance.mGroundType;
-      PlayerStatus.Instance.mGroundType = 2;
+      mLastGroundType = PlayerStatus.Instance.mGroundType;
+      PlayerStatus.Instance.mGroundType = (int)GROUND_TYPE.WOOD_COLLAPSE;
     }
     if (hit.gameObject.CompareTag("Jumper")) {
       if (hit.point.y > hit.transform.position.y + 0.5 ) {
