@@ -69,48 +69,47 @@ public class CameraDragging : MonoBehaviour
 
     private void Start()
     {
-        GameObject gameObject = GameObject.FindWithTag("Player");
-        this.mainPlayer = gameObject.GetComponentInChildren<CameraFollower>();
+        this.mainPlayer = GameObject.FindWithTag("Player").GetComponentInChildren<CameraFollower>();
     }
 
     private string CastRayButton(Vector2 position, CameraDragging.InputType inputType, ref int pancarteID)
     {
-        RaycastHit hitInfo = default(RaycastHit);
+        RaycastHit hitInfo;
         int mask = 1 << LayerMask.NameToLayer("Active");
-        Vector3 vector = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.nearClipPlane));
-        Vector3 vector2 = vector - Camera.main.transform.position;
+        Vector3 rayOrigin = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.nearClipPlane));
+        Vector3 rayDirection = rayOrigin - Camera.main.transform.position;
         if (Debug.isDebugBuild)
         {
-            Debug.DrawRay(vector, vector2.normalized * 30f, Color.red);
+            Debug.DrawRay(rayOrigin, rayDirection.normalized * 30f, Color.red);
         }
-        if (Physics.Raycast(vector, vector2, out hitInfo, 30f, mask))
+        if (Physics.Raycast(rayOrigin, rayDirection, out hitInfo, 30f, mask))
         {
-            Button component = hitInfo.collider.GetComponent<Button>();
-            if (component != null)
+            Button button = hitInfo.collider.GetComponent<Button>();
+            if (button != null)
             {
                 if (inputType != CameraDragging.InputType.Ended)
                 {
-                    if (component.buttonTag != this.lastTagHitted || inputType == CameraDragging.InputType.Began)
+                    if (button.buttonTag != this.lastTagHitted || inputType == CameraDragging.InputType.Began)
                     {
-                        component.Press();
+                        button.Press();
                     }
                 }
-                return component.buttonTag;
+                return button.buttonTag;
             }
-            PancarteStatus component2 = hitInfo.collider.GetComponent<PancarteStatus>();
-            if (component2 != null)
+            PancarteStatus pancarte = hitInfo.collider.GetComponent<PancarteStatus>();
+            if (pancarte != null)
             {
                 if (inputType != CameraDragging.InputType.Ended)
                 {
-                    if (pancarteID != component2.ID || inputType == CameraDragging.InputType.Began)
+                    if (pancarteID != pancarte.ID || inputType == CameraDragging.InputType.Began)
                     {
-                        if (SaveManager.Instance.IsLastLevelUnlocked || component2.ID != 60)
+                        if (SaveManager.Instance.IsLastLevelUnlocked || pancarte.ID != 60)
                         {
-                            LevelSelector.Instance.PressPancarte(component2.ID);
+                            LevelSelector.Instance.PressPancarte(pancarte.ID);
                         }
                     }
                 }
-                pancarteID = component2.ID;
+                pancarteID = pancarte.ID;
                 return "Pancarte";
             }
         }
@@ -211,10 +210,10 @@ public class CameraDragging : MonoBehaviour
                 this.mainPlayer.firstLaunch = false;
                 if (this.mainPlayer.mTargetPositionX > LevelSelector.Instance.MinimumX && this.mainPlayer.mTargetPositionX < LevelSelector.Instance.MaximumX)
                 {
-                    float num = (this.lastInputInformation.screenPosition.x - inputInformation.screenPosition.x) / 4f;
-                    if (num < -0.15f || num > 0.15f)
+                    float dragMovement = (this.lastInputInformation.screenPosition.x - inputInformation.screenPosition.x) / 4f;
+                    if (dragMovement < -0.15f || dragMovement > 0.15f)
                     {
-                        this.xMovement = num;
+                        this.xMovement = dragMovement;
                         this.currentTime = 0f;
                         this.xMovementCaptured = true;
                     }
@@ -249,10 +248,10 @@ public class CameraDragging : MonoBehaviour
                 }
                 else if (this.mainPlayer.mTargetPositionX > LevelSelector.Instance.MinimumX && this.mainPlayer.mTargetPositionX < LevelSelector.Instance.MaximumX)
                 {
-                    float num2 = (this.lastInputInformation.screenPosition.x - inputInformation.screenPosition.x) / 4f;
-                    if (num2 < -0.15f || num2 > 0.15f)
+                    float dragMovement = (this.lastInputInformation.screenPosition.x - inputInformation.screenPosition.x) / 4f;
+                    if (dragMovement < -0.15f || dragMovement > 0.15f)
                     {
-                        this.xMovement = num2;
+                        this.xMovement = dragMovement;
                         this.currentTime = 0f;
                         this.xMovementCaptured = true;
                     }
@@ -263,7 +262,7 @@ public class CameraDragging : MonoBehaviour
                     this.currentTime = 0f;
                     this.xMovementCaptured = true;
                 }
-                if (this.currentTime > 0.15f)
+                if (this.currentTime > touchSensibilityDelay)
                 {
                     this.xMovement = 0f;
                 }
@@ -277,18 +276,18 @@ public class CameraDragging : MonoBehaviour
             case CameraDragging.InputType.Idle:
                 if (this.xMovement < -0.15f || this.xMovement > 0.15f)
                 {
-                    Vector3 position2 = base.transform.position;
-                    position2.x += this.xMovement * this.cameraSpeed;
+                    Vector3 position = base.transform.position;
+                    position.x += this.xMovement * this.cameraSpeed;
                     this.xMovement = Mathf.Lerp(this.xMovement, 0f, Time.deltaTime * this.speedSmothing);
-                    if (position2.x < LevelSelector.Instance.MinimumX)
+                    if (position.x < LevelSelector.Instance.MinimumX)
                     {
-                        position2.x = LevelSelector.Instance.MinimumX;
+                        position.x = LevelSelector.Instance.MinimumX;
                     }
-                    if (position2.x > LevelSelector.Instance.MaximumX)
+                    if (position.x > LevelSelector.Instance.MaximumX)
                     {
-                        position2.x = LevelSelector.Instance.MaximumX;
+                        position.x = LevelSelector.Instance.MaximumX;
                     }
-                    base.transform.position = position2;
+                    base.transform.position = position;
                     this.mainPlayer.mTargetPositionX = base.transform.position.x;
                     this.mainPlayer.firstLaunch = false;
                 }
