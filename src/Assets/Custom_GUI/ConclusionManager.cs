@@ -50,16 +50,16 @@ public class ConclusionManager : MonoBehaviour
     {
         this.isInitializing = true;
         yield return null;
-        Transform transform = UnityEngine.Object.Instantiate(this.labelPrefab) as Transform;
-        this.label1 = transform.GetComponent<TextMesh>();
-        transform = (UnityEngine.Object.Instantiate(this.labelPrefab) as Transform);
-        this.label2 = transform.GetComponent<TextMesh>();
-        transform = (UnityEngine.Object.Instantiate(this.labelPrefab) as Transform);
-        this.label3 = transform.GetComponent<TextMesh>();
-        transform = (UnityEngine.Object.Instantiate(this.conclusionPrefab) as Transform);
-        this.conclusionRenderer = transform.GetComponentInChildren<Renderer>();
-        transform = (UnityEngine.Object.Instantiate(this.whiteScreenPrefab) as Transform);
-        this.whiteScreen = transform.GetComponentInChildren<Renderer>();
+        Transform newObject = UnityEngine.Object.Instantiate(this.labelPrefab) as Transform;
+        this.label1 = newObject.GetComponent<TextMesh>();
+        newObject = UnityEngine.Object.Instantiate(this.labelPrefab) as Transform;
+        this.label2 = newObject.GetComponent<TextMesh>();
+        newObject = UnityEngine.Object.Instantiate(this.labelPrefab) as Transform;
+        this.label3 = newObject.GetComponent<TextMesh>();
+        newObject = UnityEngine.Object.Instantiate(this.conclusionPrefab) as Transform;
+        this.conclusionRenderer = newObject.GetComponentInChildren<Renderer>();
+        newObject = UnityEngine.Object.Instantiate(this.whiteScreenPrefab) as Transform;
+        this.whiteScreen = newObject.GetComponentInChildren<Renderer>();
         this.label1.transform.position = new Vector3(0f, 0.7f, 0f);
         this.label2.transform.position = new Vector3(0f, 0.1f, 0f);
         this.label3.transform.position = new Vector3(0f, -0.5f, 0f);
@@ -68,7 +68,6 @@ public class ConclusionManager : MonoBehaviour
         this.whiteScreen.transform.rotation = Quaternion.Euler(270f, 180f, 0f);
         this.whiteScreen.material.mainTexture = base.GetComponentInChildren<Renderer>().material.mainTexture;
         this.isInitializing = false;
-        yield break;
     }
 
     private IEnumerator LoadConclusionHD()
@@ -78,7 +77,6 @@ public class ConclusionManager : MonoBehaviour
         this.conclusionRenderer.material.mainTexture = (Resources.Load("Conclusion/conclusion") as Texture2D);
         yield return Resources.UnloadUnusedAssets();
         this.isLoadingTextures = false;
-        yield break;
     }
 
     private void SetTextID(int textID)
@@ -364,17 +362,17 @@ public class ConclusionManager : MonoBehaviour
                 }
                 else if (this.currentTime < this.timeToFade + this.timeToStay)
                 {
-                    Color color2 = Color.white;
-                    color2.a = 0f;
-                    this.whiteScreen.material.SetColor("_Color", color2);
+                    Color color = Color.white;
+                    color.a = 0f;
+                    this.whiteScreen.material.SetColor("_Color", color);
                 }
                 else if (this.currentTime < this.timeToFade * 2f + this.timeToStay)
                 {
                     if (this.currentScreen < this.screenCount - 1)
                     {
-                        Color color3 = Color.white;
-                        color3.a = (this.currentTime - this.timeToFade - this.timeToStay) / this.timeToFade;
-                        this.whiteScreen.material.SetColor("_Color", color3);
+                        Color color = Color.white;
+                        color.a = (this.currentTime - this.timeToFade - this.timeToStay) / this.timeToFade;
+                        this.whiteScreen.material.SetColor("_Color", color);
                     }
                 }
                 else
@@ -403,8 +401,7 @@ public class ConclusionManager : MonoBehaviour
         }
         foreach (Touch touch in Input.touches)
         {
-            TouchPhase phase = touch.phase;
-            if (phase == TouchPhase.Ended)
+            if (touch.phase == TouchPhase.Ended)
             {
                 if (LoadingPage.Instance != null)
                 {
