@@ -577,10 +577,10 @@ public class GameHUD : MonoBehaviour {
 
 	private void BeginEndLevel()
 	{
-		int currentLevelBestScore = SaveManager.Instance.GetStar(Application.loadedLevel-2, 
+		int starCount = SaveManager.Instance.GetStar(Application.loadedLevel-2, 
 			LevelStatus.Instance.jumpCount);
 
-		if(currentLevelBestScore>2)
+		if(starCount>2)
 		{
 			resultStar3.spriteRenderer.material.mainTextureOffset = new Vector2(0f, 0f);
 		}
@@ -588,7 +588,7 @@ public class GameHUD : MonoBehaviour {
 		{
 			resultStar3.spriteRenderer.material.mainTextureOffset = new Vector2(0.5f, 0f);
 		}
-		if(currentLevelBestScore>1)
+		if(starCount>1)
 		{
 			resultStar2.spriteRenderer.material.mainTextureOffset = new Vector2(0f, 0f);
 		}

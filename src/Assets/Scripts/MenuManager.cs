@@ -141,14 +141,14 @@ public class MenuManager : MonoBehaviour {
 	
 	private string CastRayButton(Vector2 position, InputType inputType) {
 		RaycastHit hit = new RaycastHit();
-		int buttonLayerID = (1 << LayerMask.NameToLayer("Active"));
+		int layerMask = (1 << LayerMask.NameToLayer("Active"));
 		
 		Vector3 rayOrigin = Camera.main.ScreenToWorldPoint(new Vector3(position.x, position.y, Camera.main.nearClipPlane));
 		Vector3 rayDirection = Camera.main.transform.forward;
 		
 		if(Debug.isDebugBuild)
 			Debug.DrawRay(rayOrigin, rayDirection.normalized*9.7f, Color.red);
-		if(Physics.Raycast(rayOrigin, rayDirection, out hit, 20.0f, buttonLayerID)) {
+		if(Physics.Raycast(rayOrigin, rayDirection, out hit, 20.0f, layerMask)) {
 			Button button = hit.collider.GetComponent<Button>();
 			if(button != null) {
 				if(inputType != InputType.Ended) {
@@ -341,20 +341,20 @@ public class MenuManager : MonoBehaviour {
 		// Flags position
 		Vector2 tempPosition = new Vector2(FIRSTFLAGX, FIRSTFLAGY);
 		menuFlagEN.transform.position = tempPosition;
-		tempPosition.x -= 1;
+		tempPosition.x -= FLAGOFFSETX;
 		menuFlagFR.transform.position = tempPosition;
-		tempPosition.x -= 1;
+		tempPosition.x -= FLAGOFFSETX;
 		menuFlagES.transform.position = tempPosition;
-		tempPosition.x -= 1;
+		tempPosition.x -= FLAGOFFSETX;
 		menuFlagDE.transform.position = tempPosition;
 		tempPosition.x = FIRSTFLAGX;
 		tempPosition.y -= FLAGOFFSETY;
 		menuFlagJP.transform.position = tempPosition;
-		tempPosition.x -= 1;
+		tempPosition.x -= FLAGOFFSETX;
 		menuFlagKR.transform.position = tempPosition;
-		tempPosition.x -= 1;
+		tempPosition.x -= FLAGOFFSETX;
 		menuFlagCH.transform.position = tempPosition;
-		tempPosition.x -= 1;
+		tempPosition.x -= FLAGOFFSETX;
 		menuFlagCT.transform.position = tempPosition;
 		
 		// Flags tag
@@ -544,7 +544,7 @@ public class MenuManager : MonoBehaviour {
 		MenuButton04.buttonRenderer.material.mainTextureOffset = new Vector2(0.0f, 0.625f); //Credits
 		
 		// Set buttons position
-		Vector2 tempPosition = new Vector2(0, FIRSTBUTTONY);;
+		Vector2 tempPosition = new Vector2(0, FIRSTBUTTONY);
 		MenuButton01.transform.position = tempPosition;
 		tempPosition.y -= BUTTONOFFSETY;
 		MenuButton02.transform.position = tempPosition;
@@ -580,7 +580,7 @@ public class MenuManager : MonoBehaviour {
 		MenuButton03.buttonRenderer.material.mainTextureOffset = new Vector2(0.50f, 0.5f); //Back
 		
 		// Set buttons position
-		Vector2 tempPosition = new Vector2(0, 1 - BUTTONOFFSETY*0.5f);
+		Vector2 tempPosition = new Vector2(0, FIRSTBUTTONY - BUTTONOFFSETY*0.5f);
 		MenuButton01.transform.position = tempPosition;
 		tempPosition.y -= BUTTONOFFSETY;
 		MenuButton02.transform.position = tempPosition;
