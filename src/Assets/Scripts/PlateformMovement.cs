@@ -52,13 +52,13 @@ public class PlateformMovement : MonoBehaviour {
         isWaiting = true;
         currentBalizeID = 0;
 
-        for (int x = -((int)size.y - 1); x <= ((int)size.y - 1); x += 2)
+        for (int z = -((int)size.y - 1); z <= ((int)size.y - 1); z += 2)
         {
-            for (int y = -((int)size.x - 1); y <= ((int)size.x - 1); y += 2)
+            for (int x = -((int)size.x - 1); x <= ((int)size.x - 1); x += 2)
             {
                 Transform bambou = Instantiate(bambousPrefab) as Transform;
                 bambou.parent = transform;
-                bambou.localPosition = Vector3.zero - new Vector3(y, 0, x);
+                bambou.localPosition = Vector3.zero - new Vector3(x, 0, z);
             }
         }
 

@@ -12,13 +12,13 @@ public class SuperJumpParticles : MonoBehaviour
 	{
 		instance = this;
 	
-		ParticleRenderer renderer = orangeEmitter.GetComponent<ParticleRenderer>();
+		ParticleRenderer particleRenderer = orangeEmitter.GetComponent<ParticleRenderer>();
 		
-		renderer.material.mainTextureOffset = new Vector2(0, 0.5f);
+		particleRenderer.material.mainTextureOffset = new Vector2(0, 0.5f);
 		
-		renderer = yellowEmitter.GetComponent<ParticleRenderer>();
+		particleRenderer = yellowEmitter.GetComponent<ParticleRenderer>();
 		
-		renderer.material.mainTextureOffset = new Vector2(0f, 0f);
+		particleRenderer.material.mainTextureOffset = new Vector2(0f, 0f);
 	}
 	
 	public void Emit(Vector3 newPosition)
