@@ -37,7 +37,7 @@ public class PauseManager : MonoBehaviour {
     private Button buttonQuit;
 
     public Transform pauseButtonPrefab;
-    private ButtonOffset pauseRenderer;
+    private ButtonOffset pauseButtonOffset;
 
     private bool isPaused;
     private MenuState currentState;
@@ -245,7 +245,7 @@ public class PauseManager : MonoBehaviour {
         pauseButton.localPosition = pauseButtonPosition;
         pauseButton.localRotation = Quaternion.Euler(-90, 180, 0);
 
-        pauseRenderer = pauseButton.GetComponentInChildren<ButtonOffset>();
+        pauseButtonOffset = pauseButton.GetComponentInChildren<ButtonOffset>();
     }
 
     /**
@@ -296,7 +296,7 @@ public class PauseManager : MonoBehaviour {
         pauseMessage03.spriteRenderer.material.mainTexture = texture;
 
         Texture2D pauseTexture = Resources.Load("Game/pause") as Texture2D;
-        pauseRenderer.buttonRenderer.material.mainTexture = pauseTexture;
+        pauseButtonOffset.buttonRenderer.material.mainTexture = pauseTexture;
 
         yield return Resources.UnloadUnusedAssets();
 
@@ -317,7 +317,7 @@ public class PauseManager : MonoBehaviour {
         buttonResume.Appear();
         buttonRetry.AppearAfterDelay(0.1f);
         buttonQuit.AppearAfterDelay(0.2f);
-        pauseRenderer.Inactivate();
+        pauseButtonOffset.Inactivate();
 
         pauseMessage01.Appear();
         pauseMessage02.Appear();
@@ -406,18 +406,18 @@ public class PauseManager : MonoBehaviour {
             case MenuState.Idle:
                 if (LevelStatus.Instance.IsPaused)
                 {
-                    if (pauseRenderer.IsVisible)
+                    if (pauseButtonOffset.IsVisible)
                     {
                         GameHUD.Instance.HideTips();
-                        pauseRenderer.Inactivate();
+                        pauseButtonOffset.Inactivate();
                     }
 
                     return;
                 }
-                else if (!pauseRenderer.IsVisible)
+                else if (!pauseButtonOffset.IsVisible)
                 {
                     GameHUD.Instance.ShowTips();
-                    pauseRenderer.Activate();
+                    pauseButtonOffset.Activate();
                 }
 
                 if (FallInWaterManager.Instance.IsActive)
@@ -430,7 +430,7 @@ public class PauseManager : MonoBehaviour {
                 }
                 else if (input.type == InputType.Ended)
                 {
-                    if (lastTagHitted != string.Empty && lastTagHitted == input.tag && lastTagHitted == pauseRenderer.buttonTag)
+                    if (lastTagHitted != string.Empty && lastTagHitted == input.tag && lastTagHitted == pauseButtonOffset.buttonTag)
                     {
                         StartPauseMenu();
                     }
@@ -470,7 +470,7 @@ public class PauseManager : MonoBehaviour {
                     {
                         currentState = MenuState.Idle;
 
-                        pauseRenderer.Activate();
+                        pauseButtonOffset.Activate();
 
                         ControllerManager.Instance.CalibrateAccelerometer();
 
@@ -478,7 +478,7 @@ public class PauseManager : MonoBehaviour {
                     }
                     else if (lastTagHitted == buttonRetry.buttonTag)
                     {
-                        pauseRenderer.Activate();
+                        pauseButtonOffset.Activate();
 
                         currentState = MenuState.Idle;
 
