@@ -65,11 +65,14 @@ public class EndingTests
 		Assert.True(Alpha(session, "whitescreen(Clone)") > 0.9f);
 	}
 
+	// From 500 pixels wide every part of the game takes the HD art.
 	[Theory]
 	[InlineData(800, 480, "Menu/HD/")]
+	[InlineData(500, 300, "Menu/HD/")]
 	[InlineData(480, 320, "Menu/LD/")]
-	public void LoadingPageShowsBetweenScenesByScreenWidth(int width, int height, string folder)
+	public void LoadingPageAndArtFollowTheScreenWidth(int width, int height, string folder)
 	{
+		bool hd = folder == "Menu/HD/";
 		PlayerPrefs.UseFile(null);
 		PlayerPrefs.SetString("Language", "EN");
 		for (int level = 0; level < 5; level++)
@@ -78,9 +81,14 @@ public class EndingTests
 		session.Run("wait 2\ntap 200 100\nwait 2.5\ntap MenuButton01");
 		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "introduction"), 2));
 		Assert.True(session.Until(() => session.Saw("scene 1 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
+		Assert.Equal(hd, session.Shown().Contains("texture LevelSelector/HD/stars"));
+		Assert.Equal(hd, session.Shown().Contains("texture Menu/HD/navi"));
 		session.Run("wait 1\ntap sign 1");
 		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "loading"), 3));
 		Assert.True(session.Until(() => session.Saw("scene 2 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
+		Assert.Equal(hd, session.Shown().Contains("texture Game/numbers"));
+		session.Run("wait 1\ntap 200 100\nwait 1.5\nkey Escape\nwait 1");
+		Assert.Equal(hd, session.Shown().Split('\n').First(line => line.Contains("pausemessage02")).Contains("texture Game/numbers"));
 	}
 
 	[Fact]
@@ -164,13 +172,16 @@ public class EndingTests
 		Assert.False(TouchScreenKeyboard.autorotateToLandscapeRight);
 	}
 
-	[Fact]
-	public void PulpaSpriteSheetShowsItsSixteenFramesRowByRow()
+	[Theory]
+	[InlineData(4)]
+	[InlineData(2)]
+	public void PulpaSpriteSheetShowsItsFramesRowByRow(int rows)
 	{
 		Session session = Game.Start(2, "Language=EN");
+		Screenshot.Find("Pulpa").GetComponent<TextureAnimationPulpa>().uvAnimationTileY = rows;
 		Material sheet = Screenshot.Find("Pulpa").GetComponent<Renderer>().material;
 		List<string> frames = new List<string>();
-		for (int frame = 0; frame < 32; frame++)
+		for (int frame = 0; frame < 30; frame++)
 		{
 			session.Run("wait 0.034");
 			string offset = "(" + sheet.mainTextureOffset.x.ToString("0.##", CultureInfo.InvariantCulture) + ", "
@@ -179,12 +190,42 @@ public class EndingTests
 				frames.Add(offset);
 		}
 		List<string> expected = new List<string>();
-		foreach (string y in new[] { "0.75", "0.5", "0.25", "0" })
+		for (int row = 1; row <= rows; row++)
 		{
 			foreach (string x in new[] { "0", "0.25", "0.5", "0.75" })
-				expected.Add("(" + x + ", " + y + ")");
+				expected.Add("(" + x + ", " + (1 - (float)row / rows).ToString(CultureInfo.InvariantCulture) + ")");
 		}
 		Assert.Equal(expected, frames);
+	}
+
+	// Played back and forth twice, Pulpa still plays the second time; its end fade goes down without a jump.
+	[Fact]
+	public void PulpaCountsEachLoopOnceAndFadesOutSmoothly()
+	{
+		Session session = Game.Start(2, "Language=EN");
+		TextureAnimationPulpa pulpa = Screenshot.Find("Pulpa").GetComponent<TextureAnimationPulpa>();
+		Material sheet = pulpa.GetComponent<Renderer>().material;
+		pulpa.reverse = true;
+		pulpa.loopCount = 2;
+		session.Run("wait 3");
+		Vector2 offset = sheet.mainTextureOffset;
+		session.Run("wait 0.3");
+		Assert.NotEqual(offset, sheet.mainTextureOffset);
+
+		session = Game.Start(2, "Language=EN");
+		pulpa = Screenshot.Find("Pulpa").GetComponent<TextureAnimationPulpa>();
+		sheet = pulpa.GetComponent<Renderer>().material;
+		pulpa.clampLastFrame = 0.2f;
+		pulpa.fadeBeginning = 0.15f;
+		pulpa.fadeEnding = 0.4f;
+		float alpha = 0, rise = 0;
+		for (int frame = 0; frame < 40; frame++)
+		{
+			session.Run("wait 0.034");
+			rise = Mathf.Max(rise, sheet.GetColor("_Color").a - alpha);
+			alpha = sheet.GetColor("_Color").a;
+		}
+		Assert.InRange(rise, 0.1f, 0.3f);
 	}
 
 	[Fact]

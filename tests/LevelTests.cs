@@ -194,6 +194,35 @@ public class LevelTests
 		Assert.True(Highest(session, 1f) > 10);
 		Assert.Contains("speedlines(Clone)", session.Shown());
 		Assert.True(session.Until(() => session.Shown().Contains("  bluefilter at"), 1.5f));
+		session.Run("wait 1\naxis 0 1\nwait 0.3\naxis 0 0");
+		Assert.True(session.Until(() => !BlueFilter.Instance.IsActive && !TimeFading.Instance.IsActive, 8));
+	}
+
+	// Landing sounds, the big jump's roll and the wind's roll each pick any of their variants.
+	[Fact]
+	public void JumpSoundsAndRollsPickAmongAllTheirVariants()
+	{
+		Session session = Play(2);
+		ControllerManager.Instance.normalJump = new AudioClip[] { Kit.Clip("jump", 0.3f), Kit.Clip("jump2", 0.3f) };
+		session.Run("wait 4");
+		Assert.Contains(session.Output, line => line.EndsWith("sound: jump"));
+		Assert.Contains(session.Output, line => line.EndsWith("sound: jump2"));
+
+		string rolls = "";
+		for (int seed = 1; seed <= 6; seed++)
+		{
+			foreach (string move in new[] { "axis 0 -1\nwait 0.5\naxis 0 0", "axis -1 0\nwait 0.8\naxis 0 0" })
+			{
+				session = Play(2);
+				UnityEngine.Random.InitState(seed);
+				session.Run(move);
+				Animation bulba = PlayerStatus.Instance.GetComponentInChildren<Animation>();
+				session.Until(() => bulba.States.Any(state => state.name.StartsWith("roll") && bulba.IsPlaying(state.name)), 2.5f);
+				rolls += string.Join(" ", bulba.States.Where(state => bulba.IsPlaying(state.name)).Select(state => state.name)) + " ";
+			}
+		}
+		foreach (string roll in new[] { "rollav", "rollar", "rollvg", "rollvd" })
+			Assert.Contains(roll, rolls);
 	}
 
 	// The speed lines and the blue filter may have their renderer on a child, as their Awake allows.
@@ -479,6 +508,26 @@ public class LevelTests
 		Assert.True(session.Until(() => State == PlayerState.WAITING_START, 4));
 		Assert.Equal(new Vector3(0, -0.5f, 9), platform.position);
 		Assert.True(movement.IsWaiting);
+	}
+
+	[Fact]
+	public void PlatformStartDelayHoldsAgainAfterARestart()
+	{
+		Session session = Play(2);
+		PlateformMovement movement = Screenshot.Find("MobilePlatform").GetComponent<PlateformMovement>();
+		movement.timeToStart = 1;
+		movement.IsWaiting = false;
+		session.Run("wait 0.5");
+		Assert.Equal(9, movement.transform.position.z, 2);
+		session.Run("wait 1");
+		Assert.True(movement.transform.position.z > 9.5f);
+
+		session.Run(OffTheEdge);
+		Assert.True(session.Until(() => State == PlayerState.WAITING_START, 4));
+		session.Run("wait 1\ntap 400 240\nwait 1");
+		movement.IsWaiting = false;
+		session.Run("wait 0.5");
+		Assert.Equal(9, movement.transform.position.z, 2);
 	}
 
 	// Steering: full speed is 8 units a second whatever the input beyond it; tilt is clamped, half an axis is half speed.

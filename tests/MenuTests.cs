@@ -155,13 +155,15 @@ public class MenuTests
 		Assert.DoesNotContain("button JP", shown);
 	}
 
-	[Fact]
-	public void LanguageMenuBackRestoresTheFormerLanguage()
+	[Theory]
+	[InlineData("tap Back")]
+	[InlineData("key Escape")]
+	public void LanguageMenuBackOrEscapeRestoresTheFormerLanguage(string back)
 	{
 		Session session = Options("Language=ES");
 		session.Run("tap MenuButton03\nwait 1.5\ntap KR\nwait 0.5\ntap CN\nwait 0.5");
 		Assert.Equal("CN", PlayerPrefs.GetString("Language"));
-		session.Run("tap Back\nwait 2");
+		session.Run(back + "\nwait 2");
 		Assert.Equal("ES", PlayerPrefs.GetString("Language"));
 		string shown = session.Shown();
 		Assert.Contains("button MenuButton03 ", shown);

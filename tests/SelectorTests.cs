@@ -112,6 +112,15 @@ public class SelectorTests
 		Assert.True(session.Saw("analytics: StartLevel3"));
 		Assert.True(session.Saw("scene 4 loaded"));
 		Assert.True(session.Saw("pref Level3Played int 1"));
+
+		// A finger that moves on the sign presses it once, as it comes down, not again each frame
+		session = FromMenu(Done(5));
+		Vector3 sign = Screenshot.ScreenPoint(Screenshot.Find("Pancarte2"));
+		int x = Mathf.RoundToInt(sign.x), y = Mathf.RoundToInt(sign.y);
+		session.Run("drag " + x + " " + y + " " + x + " " + (y + 10) + " 1.5");
+		Assert.False(Screenshot.Find("Pancartes").animation.IsPlaying("pancarte2"));
+		session.Run("wait 2");
+		Assert.True(session.Saw("analytics: StartLevel2"));
 	}
 
 	[Fact]

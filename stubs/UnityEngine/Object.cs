@@ -97,6 +97,17 @@ namespace UnityEngine
 			Engine.Destroy(obj);
 		}
 
+		public static Object FindObjectOfType(Type type)
+		{
+			foreach (GameObject go in Engine.LiveObjects())
+			{
+				Component found = go.GetComponent(type);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;

@@ -469,19 +469,19 @@ public class ControllerManager : MonoBehaviour {
         switch (PlayerStatus.Instance.mGroundType) {
 
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
+            audio.clip = normalJump[Random.Range(0,normalJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -495,19 +495,19 @@ public class ControllerManager : MonoBehaviour {
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
+            audio.clip = normalJump[Random.Range(0,normalJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -520,19 +520,19 @@ public class ControllerManager : MonoBehaviour {
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
+            audio.clip = normalJump[Random.Range(0,normalJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -545,19 +545,19 @@ public class ControllerManager : MonoBehaviour {
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
+            audio.clip = normalJump[Random.Range(0,normalJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -572,19 +572,19 @@ public class ControllerManager : MonoBehaviour {
         mAnimation.Play(mJumpAnimationList[0].name);
         switch (PlayerStatus.Instance.mGroundType) {
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
+            audio.clip = normalJump[Random.Range(0,normalJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -597,19 +597,19 @@ public class ControllerManager : MonoBehaviour {
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = saltoJump[Random.Range(0,saltoJump.Length-1)];
+            audio.clip = saltoJump[Random.Range(0,saltoJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -622,19 +622,19 @@ public class ControllerManager : MonoBehaviour {
         BulbaEffectManager.Instance.PlayJump();
         switch (PlayerStatus.Instance.mGroundType) {
           case (int)GROUND_TYPE.NORMAL:
-            audio.clip = normalJump[Random.Range(0,normalJump.Length-1)];
+            audio.clip = normalJump[Random.Range(0,normalJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD:
-            audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+            audio.clip = woodJump[Random.Range(0,woodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
             break;
           case (int)GROUND_TYPE.WOOD_COLLAPSE:
-            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length-1)];
+            audio.clip = fallingWoodJump[Random.Range(0,fallingWoodJump.Length)];
             if (PlayerPrefs.GetInt("FX") == 1) {
               audio.Play();
             }
@@ -655,8 +655,8 @@ public class ControllerManager : MonoBehaviour {
           PlayerStatus.Instance.JumpAnimation();
         } else {
           PlayerStatus.Instance.MakeBigJump();
-          mAnimation.Play(mBigJumpAnimation[Random.Range(0,1)].name);
-          audio.clip = superJump[Random.Range(0,superJump.Length-1)];
+          mAnimation.Play(mBigJumpAnimation[Random.Range(0,2)].name);
+          audio.clip = superJump[Random.Range(0,superJump.Length)];
           if (PlayerPrefs.GetInt("FX") == 1) {
             audio.Play();
           }
@@ -723,7 +723,7 @@ public class ControllerManager : MonoBehaviour {
     mJumpModificator = distanceFromCenter;
     mJumpingReachedApex = false;
     mJumping = true;
-    mBlowAnimation = Random.Range(0,1);
+    mBlowAnimation = Random.Range(0,2);
     mWindJumpAnimation[mBlowAnimation].speed = power;
     mAnimation.Stop();
     mAnimation.Play(mWindJumpAnimation[mBlowAnimation].name);
@@ -745,7 +745,7 @@ public class ControllerManager : MonoBehaviour {
       PlayerStatus.Instance.EnnemiHit();
       Bang.Instance.Play(hit.gameObject.transform.position, transform.position.y + 1f);
       BangParticles.Instance.Emit(hit.gameObject.transform.position, transform.position.y + 0.5f);
-      audio.clip = woodJump[Random.Range(0,woodJump.Length-1)];
+      audio.clip = woodJump[Random.Range(0,woodJump.Length)];
       if (PlayerPrefs.GetInt("FX") == 1) {
         audio.Play();
       }

@@ -748,7 +748,7 @@ public class GameHUD : MonoBehaviour {
 			case MenuState.LanguageSetting: // languageSelect done
 				if(!isSettingLanguage)
 				{
-					if(UnityEngine.Screen.width > 500)
+					if(UnityEngine.Screen.width >= 500)
 					{
 						StartCoroutine(LoadHDTextures());
 						currentState = MenuState.LoadHDTextures;

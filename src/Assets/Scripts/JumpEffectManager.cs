@@ -21,7 +21,7 @@ public class JumpEffectManager : MonoBehaviour
 		get
 		{
 			if (mInstance == null) {
-				mInstance = new JumpEffectManager();
+				mInstance = FindObjectOfType(typeof(JumpEffectManager)) as JumpEffectManager;
 			}
 			
 			return mInstance;

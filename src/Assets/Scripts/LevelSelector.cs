@@ -101,7 +101,7 @@ public class LevelSelector : MonoBehaviour
 			arrow = newObject.gameObject;
 		}
 		
-		if (Screen.width > 500) {
+		if (Screen.width >= 500) {
 			starsTexture = Resources.Load("LevelSelector/HD/stars") as Texture2D;
 		}
 		
@@ -150,7 +150,7 @@ public class LevelSelector : MonoBehaviour
 				
 				Renderer starsRenderer = tempStars.GetComponentInChildren<Renderer>();
 				if (starsRenderer != null) {
-					if (Screen.width > 500) {
+					if (Screen.width >= 500) {
 						starsRenderer.material.mainTexture = starsTexture;
 					}
 					starsRenderer.material.mainTextureOffset = new Vector2(0, 1 - PlayerPrefs.GetInt("Level" + id + "Done") * 0.25f);

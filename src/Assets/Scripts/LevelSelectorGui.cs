@@ -248,7 +248,7 @@ public class LevelSelectorGui : MonoBehaviour
 			
 		case State.LanguageSetting:
 			if (!isSettingLanguage) {
-				if (Screen.width > 500) {
+				if (Screen.width >= 500) {
 					currentState = State.LoadingTextureHD;
 					StartCoroutine(LoadTexturesHD());
 				} else {

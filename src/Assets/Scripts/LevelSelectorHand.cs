@@ -84,6 +84,8 @@ public class LevelSelectorHand : MonoBehaviour
 	public void StopAnimation()
 	{
 		currentState = State.Idle;
+		handAnimation.wrapMode = WrapMode.Default;
+		handAnimation.Stop();
 		Initialize();
 	}
 	

@@ -862,6 +862,7 @@ public class MenuManager : MonoBehaviour {
 						}
 					} else if(Input.GetKey(KeyCode.Escape)) {
 						lastTagHitted = menuNaviBack.buttonTag;
+						StartCoroutine(SetLanguage(lastLanguage));
 						EndLanguagesMenu();
 					}
 				} else if(menuFlagEN.IsInactive && menuNaviNext.IsInactive && menuNaviBack.IsInactive &&

@@ -71,6 +71,8 @@ public class PathFollower : MonoBehaviour {
         isStoped = false;
         isWaiting = true;
         currentBalizeID = 0;
+        currentTime = 0;
+        direction = 1;
     }
 
     // Update is called once per frame

@@ -87,6 +87,8 @@ public class PlateformMovement : MonoBehaviour {
         isStoped = false;
         isWaiting = true;
         currentBalizeID = 0;
+        currentTime = 0;
+        direction = 1;
     }
 
 	// Update is called once per frame

@@ -76,7 +76,7 @@ public class TextureAnimationPulpa : MonoBehaviour {
 
 		switch (mState) {
 		case (int)ANIMATION_STATE.IDLE: {
-			Vector2 locOffset		= new Vector2(0, 0.75f);
+			Vector2 locOffset		= new Vector2(0, 1 - mSize.y);
 
 			mRenderer.material.SetTextureOffset("_MainTex", locOffset);
 
@@ -112,7 +112,7 @@ public class TextureAnimationPulpa : MonoBehaviour {
 
 			}
 
-			Vector2 locOffset		= new Vector2(0, 0.75f);
+			Vector2 locOffset		= new Vector2(0, 1 - mSize.y);
 			mRenderer.material.SetTextureOffset("_MainTex", locOffset);
 
 			if (mCurrentTime >= clampFirstFrame - mFrameRate) { // Stop the first frame to start the animation
@@ -136,7 +136,7 @@ public class TextureAnimationPulpa : MonoBehaviour {
 				
 			}
 			
-			Vector2 locOffset		= new Vector2(0, 0.75f);
+			Vector2 locOffset		= new Vector2(0, 1 - mSize.y);
 			mRenderer.material.SetTextureOffset("_MainTex", locOffset);
 			
 			if (mCurrentTime >= clampFirstFrame - mFrameRate) {
@@ -303,7 +303,7 @@ public class TextureAnimationPulpa : MonoBehaviour {
 				}
 
 
-				if (mCurrentTime >= animationLength - mFrameRate ) {
+				if (mCurrentTime >= animationLength) {
 					if (loopCount > 0) {
 						
 						loopCount--;
@@ -352,9 +352,9 @@ public class TextureAnimationPulpa : MonoBehaviour {
 			else {
 				
 				float locRemainingTime = clampLastFrame - mCurrentTime;
-				if (locRemainingTime < fadeBeginning) {
+				if (locRemainingTime < fadeEnding) {
 					Color locDarker = Color.white;
-					float locRatio = Mathf.Lerp(0, 1, locRemainingTime / fadeBeginning);
+					float locRatio = Mathf.Lerp(0, 1, locRemainingTime / fadeEnding);
 					locDarker.a = locRatio;
 					mRenderer.material.SetColor("_Color", locDarker);
 				}

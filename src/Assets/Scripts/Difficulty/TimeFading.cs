@@ -145,6 +145,9 @@ public class TimeFading : MonoBehaviour
 				if (isLooping) {
 					mState = (int)STATE.WAITING_TO_START;
 				}
+				else {
+					mIsActive = false;
+				}
 				mRenderer.enabled = false;
 				break;
 			}

@@ -18,7 +18,7 @@ public class FallInWaterManager : MonoBehaviour
 		{
 			if(mInstance == null)
 			{
-				mInstance = new FallInWaterManager();
+				mInstance = FindObjectOfType(typeof(FallInWaterManager)) as FallInWaterManager;
 			}
 			
 			return mInstance;

@@ -134,8 +134,8 @@ public class CameraDragging : MonoBehaviour
                 case TouchPhase.Moved:
                     result.type = CameraDragging.InputType.Moved;
                     result.screenPosition = touch.position;
-                    result.tag = this.CastRayButton(touch.position, result.type, ref result.pancarteID);
                     result.pancarteID = this.lastInputInformation.pancarteID;
+                    result.tag = this.CastRayButton(touch.position, result.type, ref result.pancarteID);
                     return result;
                 case TouchPhase.Ended:
                     result.type = CameraDragging.InputType.Ended;
@@ -163,8 +163,8 @@ public class CameraDragging : MonoBehaviour
         {
             result.type = CameraDragging.InputType.Moved;
             result.screenPosition = Input.mousePosition;
-            result.tag = this.CastRayButton(Input.mousePosition, result.type, ref result.pancarteID);
             result.pancarteID = this.lastInputInformation.pancarteID;
+            result.tag = this.CastRayButton(Input.mousePosition, result.type, ref result.pancarteID);
             return result;
         }
         if (Input.GetMouseButtonUp(0))

@@ -40,7 +40,7 @@ public class CameraFollower : MonoBehaviour
         {
             if (CameraFollower.mInstance == null)
             {
-                CameraFollower.mInstance = new CameraFollower();
+                CameraFollower.mInstance = FindObjectOfType(typeof(CameraFollower)) as CameraFollower;
             }
             return CameraFollower.mInstance;
         }

@@ -46,7 +46,7 @@ public class LoadingPage : MonoBehaviour {
 	
 	IEnumerator Start() {
 		yield return null;
-		if (Screen.width > 500) {
+		if (Screen.width >= 500) {
 			string resourcesPath = "Menu/HD/";
 			LoadingRenderer.material.mainTexture = Resources.Load (resourcesPath+"loading") as Texture2D;
 		}
@@ -56,7 +56,7 @@ public class LoadingPage : MonoBehaviour {
 	public IEnumerator LoadingTexture() {
 		yield return null;
 		string resourcesPath;
-		if (Screen.width > 500) {
+		if (Screen.width >= 500) {
 			resourcesPath = "Menu/HD/";
 		}
 		else {

@@ -383,7 +383,7 @@ public class PauseManager : MonoBehaviour {
                 if (isSettingLanguage)
                     return;
 
-                if (Screen.width > 500)
+                if (Screen.width >= 500)
                 {
                     currentState = MenuState.LoadingHDTextures;
                     StartCoroutine(LoadHDTextures());

@@ -10,7 +10,7 @@ public class BangParticles : MonoBehaviour
 		{
 			if(mInstance == null)
 			{
-				mInstance = new BangParticles();
+				mInstance = FindObjectOfType(typeof(BangParticles)) as BangParticles;
 			}
 			
 			return mInstance;

@@ -151,6 +151,8 @@ public class BlueFilter : MonoBehaviour
 				{
 					if(isLooping==true)
 					mState = (int)STATE.WAITING_TO_START;
+					else
+					mIsActive = false;
 					
 					mRenderer.enabled = false;
 					break;

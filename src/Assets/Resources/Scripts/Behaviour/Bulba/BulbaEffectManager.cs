@@ -15,7 +15,7 @@ public class BulbaEffectManager : MonoBehaviour
 		{
 			if(mInstance == null)
 			{
-				mInstance = new BulbaEffectManager();
+				mInstance = FindObjectOfType(typeof(BulbaEffectManager)) as BulbaEffectManager;
 			}
 			
 			return mInstance;
