@@ -81,8 +81,9 @@ public class EndingTests
 		session.Run("wait 2\ntap 200 100\nwait 2.5\ntap MenuButton01");
 		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "introduction"), 2));
 		Assert.True(session.Until(() => session.Saw("scene 1 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));
-		Assert.Equal(hd, session.Shown().Contains("texture LevelSelector/HD/stars"));
-		Assert.Equal(hd, session.Shown().Contains("texture Menu/HD/navi"));
+		string selector = session.Shown();
+		Assert.Equal(hd, selector.Contains("texture LevelSelector/HD/stars"));
+		Assert.Equal(hd, selector.Contains("texture Menu/HD/navi"));
 		session.Run("wait 1\ntap sign 1");
 		Assert.True(session.Until(() => session.Shown().Contains("LoadingRenderer at (" + width / 2 + ", " + height / 2 + ") texture " + folder + "loading"), 3));
 		Assert.True(session.Until(() => session.Saw("scene 2 loaded") && !session.Shown().Contains("LoadingRenderer"), 4));

@@ -313,11 +313,8 @@ public class TextureAnimationPulpa : MonoBehaviour {
 							break;
 						}
 					}
-					if (mCurrentTime >= animationLength) {
-
-						mCurrentTime -= animationLength;
-						mState = (int)ANIMATION_STATE.ANIMATION;
-					}
+					mCurrentTime -= animationLength;
+					mState = (int)ANIMATION_STATE.ANIMATION;
 				}
             }
 
